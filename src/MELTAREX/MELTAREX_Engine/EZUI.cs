@@ -16,5 +16,20 @@ namespace MELTAREX.MELTAREX_Engine
         {
             _pressed = null;
         }
+
+        /// <summary>
+        /// EZUI keeps no buttons, only the pressed element, which this clears.
+        /// </summary>
+        public static void ClearButtons()
+        {
+            ResetPress();
+        }
+    }
+
+    /// <summary>
+    /// Settings for an EZUI element; made with no arguments.
+    /// </summary>
+    public class EZUIParam
+    {
     }
 }

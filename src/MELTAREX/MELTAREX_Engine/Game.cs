@@ -65,6 +65,10 @@ namespace MELTAREX.MELTAREX_Engine
         private static bool _focus;
 
         public static int SoundStatus = 2;
+        // The values of SoundStatus: all sound, none, or effects without music.
+        public const int STATUS_SOUND_ON = 2;
+        public const int STATUS_SOUND_OFF = 0;
+        public const int STATUS_MUSIC_OFF = 1;
 
         // Scores:
         public static int HiScore = 0;    // High score

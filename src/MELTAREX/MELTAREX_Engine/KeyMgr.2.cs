@@ -9,37 +9,12 @@ namespace MELTAREX.MELTAREX_Engine
     /// Static keyboard and mouse state fed by events on one UserControl; constructing a second one
     /// replaces the target and clears all state.
     /// </summary>
-    public class KeyMgr
+    public partial class KeyMgr
     {
-        /// <summary>
-        /// Indexed by Key value; keys at or above 255 are not tracked.
-        /// </summary>
-        private static bool[] _keys = new bool[255];
-
         private static bool _mouse;
         private static Point _mousePoint;
         private static UserControl _target;
 
-        public KeyMgr( UserControl target )
-        {
-            _target = target;
-            ClearKeyPresses();
-
-            _target.KeyDown += new KeyEventHandler( OnKeyDown );
-            _target.KeyUp += new KeyEventHandler( OnKeyUp );
-
-            _target.MouseLeftButtonDown += new MouseButtonEventHandler( OnMouseDown );
-            _target.MouseLeftButtonUp += new MouseButtonEventHandler( OnMouseUp );
-            _target.MouseMove += new MouseEventHandler( OnMouseMove );
-            _target.MouseEnter += new MouseEventHandler( OnMouseEnter );
-            _target.MouseLeave += new MouseEventHandler( OnMouseLeave );
-        }
-        public static void ClearKeyPresses()
-        {
-            for ( int i = 0; i < 255; ++i )
-                _keys[i] = false;
-            _mouse = false;
-        }
         public static bool Down( Key k )
         {
             int c = ( int )k;
@@ -77,18 +52,6 @@ namespace MELTAREX.MELTAREX_Engine
             _keys[( int )Key.CapsLock] = false;
         }
 
-        private void OnKeyDown( object sender, KeyEventArgs e )
-        {
-            int c = ( int )e.Key;
-            if ( c < _keys.Length )
-                _keys[c] = true;
-        }
-        private void OnKeyUp( object sender, KeyEventArgs e )
-        {
-            int c = ( int )e.Key;
-            if ( c < _keys.Length )
-                _keys[c] = false;
-        }
         private void OnMouseDown( object sender, MouseButtonEventArgs e )
         {
             _mouse = true;

@@ -11,7 +11,7 @@ using Invadians.Game_Code.InvadiansCode;
 
 namespace MELTAREX.MELTAREX_Engine
 {
-    public class KeyMgr
+    public partial class KeyMgr
     {  
         private static bool[] _keys;
         private static bool[] _keyPressed;
@@ -22,11 +22,18 @@ namespace MELTAREX.MELTAREX_Engine
         {
             _keys = new bool[256];
             _keyPressed = new bool[256];
+            _target = control;
             // Handlers attach to the given control, so keys register only while it has keyboard
             // focus.
             control.KeyDown += KeyMgr_KeyDown;
             control.KeyUp   += KeyMgr_KeyUp;
             ClearKeyPresses();
+
+            _target.MouseLeftButtonDown += new MouseButtonEventHandler( OnMouseDown );
+            _target.MouseLeftButtonUp += new MouseButtonEventHandler( OnMouseUp );
+            _target.MouseMove += new MouseEventHandler( OnMouseMove );
+            _target.MouseEnter += new MouseEventHandler( OnMouseEnter );
+            _target.MouseLeave += new MouseEventHandler( OnMouseLeave );
         }
 
         public static bool IsKeyPressed(Key key)   
@@ -38,10 +45,18 @@ namespace MELTAREX.MELTAREX_Engine
             return state;
         }
         
+        /// <summary>
+        /// Drops the latched presses, the held keys and the mouse button, so a key used to leave a
+        /// screen does not carry over.
+        /// </summary>
         public static void ClearKeyPresses()
         {
             for (int i = 0; i < 256; i++)
+            {
                 _keyPressed[i] = false;
+                _keys[i] = false;
+            }
+            _mouse = false;
         }
 
         public static bool IsKeyDown(Key key)      

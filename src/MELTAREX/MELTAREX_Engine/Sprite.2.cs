@@ -13,7 +13,7 @@ namespace MELTAREX.MELTAREX_Engine
     /// Animated sprite with per-axis motion, tile-map and sprite-to-sprite collision, drawn as an
     /// Image on a Canvas.
     /// </summary>
-    public class Sprite : EZUI
+    public partial class Sprite : EZUI
     {
         public Point Position;
         public Point Velocity;
@@ -26,14 +26,6 @@ namespace MELTAREX.MELTAREX_Engine
         public bool Visible;
         public bool Finished;
         public bool OnGround;
-        public double Gravity;
-        /// <summary>
-        /// Copied into Gravity when a sprite is constructed; changing it later does not affect
-        /// existing sprites.
-        /// </summary>
-        public static double DefaultGravity;
-
-        public bool Alive;
         public bool Clip;
 
         public String Type;
@@ -83,6 +75,15 @@ namespace MELTAREX.MELTAREX_Engine
 
             Alive = true;
             Clip = true;
+
+            Grounded = false;
+            KeepOnScreen = false;
+            DontWrap = false;
+            Width = 0;
+            Height = 0;
+            XVelocity = 0;
+            YVelocity = 0;
+            Object = null;
 
             Acceleration = new Point( 0, 0 );
             Drag = new Point( 0.95, 0.95 );

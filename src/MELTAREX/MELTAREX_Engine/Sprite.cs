@@ -11,7 +11,7 @@ using System.Windows.Shapes;
 
 namespace MELTAREX.MELTAREX_Engine
 {
-    public class Sprite
+    public partial class Sprite
     {
         /// <summary>
         /// The parameterless constructor copies this into each sprite's Gravity, and Game sets it
@@ -33,21 +33,6 @@ namespace MELTAREX.MELTAREX_Engine
 
         public Rectangle Object;
         
-
-        public Sprite()
-        {
-            Alive = false;
-            Grounded = false;
-            KeepOnScreen = false;
-            DontWrap = false;
-            Width = 0;
-            Height = 0;
-            XVelocity = 0;
-            YVelocity = 0;
-            Gravity = DefaultGravity;
-            Object = null;
-
-        }
 
         /// <summary>
         /// This constructor sets only position and velocity. Gravity and the flags keep their

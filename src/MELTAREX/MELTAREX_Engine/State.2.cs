@@ -32,7 +32,7 @@ namespace MELTAREX.MELTAREX_Engine
     /// } 
     /// \endcode
     /////////////////////////////////////////////////////////////////////////////
-    public class State : Canvas
+    public partial class State : Canvas
     {
         /////////////////////////////////////////////////
         /// All data stored to like class

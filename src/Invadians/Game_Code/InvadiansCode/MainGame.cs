@@ -6,7 +6,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 
-using Invadians.Internal;
 using MELTAREX.MELTAREX_Engine;
 
 namespace Invadians.Game_Code.InvadiansCode

@@ -9,7 +9,6 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
-using Libra.Game_Code.LibraCode;
 using MELTAREX.MELTAREX_Engine;
 public class MainMenu
 {
