@@ -29,10 +29,15 @@ namespace InvadingPhaseILarge.Tests
         // Starts the app with no saved high-score table.
         public static Plugin Start(params string[] initParams)
         {
+            DeleteScores();
+            return Restart(initParams);
+        }
+
+        public static void DeleteScores()
+        {
             using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
                 if (store.FileExists("InvPhaseHiScore.txt"))
                     store.DeleteFile("InvPhaseHiScore.txt");
-            return Restart(initParams);
         }
 
         // Clears what an earlier run left in the statics, then starts the app, as the next visit
