@@ -178,12 +178,12 @@ namespace InvadingPhaseILarge.Tests
             Assert.Equal("30", Read(plugin, Digits, 0, 200));
             Assert.Equal(45, plugin.Screen().Count(l => l.Contains("/Final/Alien")));
 
-            double before = Images(plugin, "PlayerShip0001.png").Concat(Images(plugin, "PlayerShip.png")).Concat(Enumerable.Range(2, 31).SelectMany(n => Images(plugin, $"PlayerShip{n:D4}.png"))).Single().X;
+            double before = ShipX(plugin);
             Act(plugin, "Right 400");
-            Run(plugin, 2000 - 600 - 400);
+            Run(plugin, 1200);
             Assert.Equal("", Read(plugin, Letters, 240));
-            (double X, double Y, double ClipX) ship = Images(plugin, "PlayerShip.png").Single();
-            Assert.InRange(ship.X - before, 40, 90);
+            Assert.Single(Images(plugin, "PlayerShip.png"));
+            Assert.InRange(ShipX(plugin) - before, 40, 90);
         }
 
         [Fact]
@@ -239,10 +239,9 @@ namespace InvadingPhaseILarge.Tests
             Assert.False(Game.Paused());
             Assert.All(Media(page), m => Assert.Equal(0, m.Volume));
             Assert.Contains(Media(page), m => m.Source != null && m.Source.OriginalString.Contains("another_dimension"));
-            double before = Images(plugin, "PlayerShip0001.png").Concat(Enumerable.Range(2, 31).SelectMany(n => Images(plugin, $"PlayerShip{n:D4}.png"))).Single().X;
+            double before = ShipX(plugin);
             Act(plugin, "Right 300");
-            double after = Images(plugin, "PlayerShip0001.png").Concat(Enumerable.Range(2, 31).SelectMany(n => Images(plugin, $"PlayerShip{n:D4}.png"))).Single().X;
-            Assert.True(after > before);
+            Assert.True(ShipX(plugin) > before);
             Act(plugin, "focus");
             Assert.All(Media(page), m => Assert.Equal(0.65, m.Volume));
         }

@@ -116,6 +116,12 @@ namespace InvadingPhaseILarge.Tests
             return plugin.Screen().Any(l => l.Contains(text));
         }
 
+        // Where the player's ship is drawn, in whichever frame it shows.
+        public static double ShipX(Plugin plugin)
+        {
+            return plugin.Screen().Select(l => Regex.Match(l, @"/PlayerShip\d*\.png at (\S+),")).Where(m => m.Success).Select(m => Num(m.Groups[1].Value)).Single();
+        }
+
         // The rows the menu's underline is on.
         public static double[] Underline(Plugin plugin)
         {
