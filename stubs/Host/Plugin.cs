@@ -92,22 +92,22 @@ namespace Host
         internal List<string> Screen()
         {
             List<string> lines = new List<string>();
-            Describe(Root, new Point(), lines);
+            Describe(Root, lines);
             return lines;
         }
 
-        private static void Describe(UIElement element, Point parent, List<string> lines)
+        private static void Describe(UIElement element, List<string> lines)
         {
             if (element == null || element.Visibility != Visibility.Visible)
                 return;
-            Point at = new Point(parent.X + (double)element.GetValue(Canvas.LeftProperty), parent.Y + (double)element.GetValue(Canvas.TopProperty));
+            Point at = element.PagePosition();
             string place = string.Format(CultureInfo.InvariantCulture, "at {0},{1}", at.X, at.Y);
             if (element is UserControl control)
-                Describe(control.Content, at, lines);
+                Describe(control.Content, lines);
             else if (element is Canvas canvas)
             {
                 foreach (UIElement child in canvas.Children.OrderBy(c => (int)c.GetValue(Canvas.ZIndexProperty)))
-                    Describe(child, at, lines);
+                    Describe(child, lines);
             }
             else if (element is Image image && image.Source is BitmapImage bitmap)
                 lines.Add(string.Format(CultureInfo.InvariantCulture, "Image {0} {1} size {2}x{3}{4}", bitmap.ResourceName, place, bitmap.PixelWidth, bitmap.PixelHeight, Clip(element)));
