@@ -32,6 +32,17 @@ namespace InvadingPhaseILarge.Tests
             return plugin;
         }
 
+        // Loses the last ship with this score, so the game ends and the menu takes the score.
+        private static void GameOver(Plugin plugin, int points)
+        {
+            object game = Get<object>(Current(), "mainGame");
+            object ship = Get<object>(game, "playerShip");
+            Set(game, "PointsWon", points);
+            Set(ship, "Lives", (short)1);
+            ((Invadians.Game_Code.InvadiansCode.PlayerShip)ship).SetToExplode();
+            Run(plugin, 900);
+        }
+
         private static string Capture(Action action)
         {
             TextWriter original = Console.Out;
@@ -190,7 +201,8 @@ namespace InvadingPhaseILarge.Tests
         public void Escape_LeavesTheGameForTheMenu()
         {
             Plugin plugin = Play();
-            Act(plugin, "Escape");
+            GameOver(plugin, 550);
+            Act(plugin, "Q", "W", "E", "Space", "Space", "Space", "Escape");
 
             Assert.IsType<Libra.Game_Code.MenuStateLite>(Current());
             Assert.False(Shows(plugin, "spaceBackdropDarkened.png"));
@@ -201,12 +213,7 @@ namespace InvadingPhaseILarge.Tests
         public void NewHiScore_AGameOverAboveTheTenthTakesANameAndTheTableIsKept()
         {
             Plugin plugin = Play();
-            object game = Get<object>(Current(), "mainGame");
-            object ship = Get<object>(game, "playerShip");
-            Set(game, "PointsWon", 550);
-            Set(ship, "Lives", (short)1);
-            ((Invadians.Game_Code.InvadiansCode.PlayerShip)ship).SetToExplode();
-            Run(plugin, 900);
+            GameOver(plugin, 550);
 
             Assert.True(Shows(plugin, "InvadingPhase1HiScoreBackDrop.png"));
             Assert.Equal("550", Read(plugin, Digits, 130 + 5 * 33));

@@ -57,8 +57,10 @@ namespace Libra.Game_Code
             mainMenu = new MainMenu( this, Res.LoadBitmap(  "InvadiansImages/font/NumbersTransParentComplete.png") , Res.LoadBitmap( "InvadiansImages/font/alphabetfonttransparentcomplete.png")  , 360, 480 );
 
             // Passes the score from the previous game so the menu can handle it in the high-score
-            // table before the first draw.
+            // table before the first draw; it is handed over once, so a game left with Escape
+            // hands over none.
             mainMenu.GameHasFinished( Game.CurrentScore );
+            Game.CurrentScore = 0;
             mainMenu.DrawScreen();
 
 
