@@ -71,14 +71,14 @@ namespace MELTAREX.MELTAREX_Engine
         public bool Overlap(Sprite BeingChecked)
         {
 
-            // The comparisons are strict, so boxes whose edges only touch do not count as
-            // overlapping.
+            // The upper bounds are strict, so boxes whose edges only touch do not count as
+            // overlapping; equal lower edges do.
             var xOverlap =
-                (Left > BeingChecked.Left && Left < BeingChecked.Left + BeingChecked.Width) ||
+                (Left >= BeingChecked.Left && Left < BeingChecked.Left + BeingChecked.Width) ||
                 (BeingChecked.Left > Left && BeingChecked.Left < Left + Width);
 
             var yOverlap =
-              (Top > BeingChecked.Top && Top < BeingChecked.Top + BeingChecked.Height) ||
+              (Top >= BeingChecked.Top && Top < BeingChecked.Top + BeingChecked.Height) ||
               (BeingChecked.Top > Top && BeingChecked.Top < Top + Height);
 
             var result = xOverlap && yOverlap;
