@@ -127,7 +127,7 @@ namespace MELTAREX.MELTAREX_Engine
                     c = ( int )_tileData[i];
                 }
             }
-            p += ",";
+            if ( !first ) p += ",";
             if ( repeats > 1 )
                 p += c + "R" + repeats;
             else if ( repeats == 1 )
