@@ -82,6 +82,8 @@ namespace Invadians.Game_Code.InvadiansCode
                 int n;
                 if (iNumber.ToString().Length != Value.ToString().Length)
                 {
+                    // The new Images take the old ones' visibility, so a hidden number stays hidden.
+                    Visibility shown = imgDigits[0].Visibility;
 					for (n = 0; n < iSize; n += 1)
                     {
 
@@ -100,7 +102,7 @@ namespace Invadians.Game_Code.InvadiansCode
                         imgDigits[n].Source = bmpNumberFont;
                         Layer.Children.Add(imgDigits[n]);
                         Res.SetPos(imgDigits[n], 0, 0);
-                        imgDigits[n].Visibility = Visibility.Visible;
+                        imgDigits[n].Visibility = shown;
 
                     }
                 }
@@ -131,6 +133,12 @@ namespace Invadians.Game_Code.InvadiansCode
 
         public void Position(int x, int y)
         {
+            // The new place is kept so that AlterNumber draws there too.
+            xLoc = x;
+            yLoc = y;
+            if (bRightAligned == true)
+                x = xLoc-15*imgDigits.Length;
+
 			for (int i = 0; i < imgDigits.Length; i += 1)
             {
                 Res.SetPos(imgDigits[i], x - nthdigit(iNumber, imgDigits.Length - i) * 35 + i * 15, y);
