@@ -301,9 +301,8 @@ namespace MELTAREX.MELTAREX_Engine
                 }
             }
 
-            // Cleared once per update, so a sprite collides with at most one other sprite per
-            // update across both axes.
-            _hit = false;
+            // Cleared only after this sprite's own collision checks below, so a sprite that an
+            // earlier one already hit skips them, and each contact is handled once.
 
             /// X-COLLISIONS
             UpdateX();
@@ -322,6 +321,7 @@ namespace MELTAREX.MELTAREX_Engine
                 foreach ( Sprite spr in _objects )
                     if ( spr != this )
                         CollideY( spr );
+            _hit = false;
             UpdateFinal();
         }
         private void UpdateX()
