@@ -281,6 +281,19 @@ namespace InvadingPhaseILarge.Tests
         }
 
         [Fact]
+        public void Shot_ASplittingShotBecomesThreeOnlyAbove100()
+        {
+            Projectiles shots = new Projectiles(_layer, 360, 480);
+            shots.AddProjectile(100, 350, 3, 7, 0);
+            for (int step = 0; step < 80; step++)
+                shots.UpdateProjectiles(20);
+            Assert.Equal(1, Shown("PlayerShot3.png"));
+            for (int step = 0; step < 22; step++)
+                shots.UpdateProjectiles(20);
+            Assert.Equal(3, Shown("PlayerShot3.png"));
+        }
+
+        [Fact]
         public void Shot_LeavesAtTheScreenEdges()
         {
             Projectiles shots = new Projectiles(_layer, 360, 480);

@@ -209,9 +209,8 @@ namespace Invadians.Game_Code.InvadiansCode
 					// up-left and up-right. The switch skips every other direction.
 					if ((int)this.LiveProjectiles.ShotType() == 7)
 					{
-						// The head node splits at Y below 300, while later nodes split at Y below
-						// 100.
-						if (this.LiveProjectiles.CurrentYPos() < 300)
+						// The head node splits at Y below 100, as later nodes do.
+						if (this.LiveProjectiles.CurrentYPos() < 100)
 						{
 							int xPos = (int)this.LiveProjectiles.CurrentXPos();
 							int yPos = (int)this.LiveProjectiles.CurrentYPos();
@@ -245,6 +244,7 @@ namespace Invadians.Game_Code.InvadiansCode
 									liveProjectiles.next = liveProjectile;
 								}
 							}
+							continue;
 						}
 					}
 					// Only a surviving head ends the loop; removed heads keep it going.
@@ -295,9 +295,8 @@ namespace Invadians.Game_Code.InvadiansCode
 									}
 									else
 									{
-										// Reuses liveProjectiles2 to walk to the tail, so after
-										// the split it points at the last node appended. Steps 285
-										// and 286 then continue from there.
+										// Reuses liveProjectiles2 to walk to the tail; it is set
+										// back to the node after the split one below.
 										liveProjectiles2 = this.LiveProjectiles;
 										while (liveProjectiles2.next != null)
 										{
@@ -306,6 +305,10 @@ namespace Invadians.Game_Code.InvadiansCode
 										liveProjectiles2.next = liveProjectile2;
 									}
 								}
+								// Goes on from the node that followed the split one, which p
+								// still precedes.
+								liveProjectiles2 = p.next;
+								continue;
 							}
 						}
 						p = liveProjectiles2;
@@ -468,9 +471,7 @@ namespace Invadians.Game_Code.InvadiansCode
 					{
 						if ((int)liveProjectiles.LastYPos() > (int)liveProjectiles.CurrentYPos())
 						{
-							// This extends the bottom by the full image height, whereas the head
-							// loop uses half of it.
-							bottom = (int)liveProjectiles.LastYPos() + this.Type[ShotType].ProjectileImage.PixelHeight;
+							bottom = (int)liveProjectiles.LastYPos() + this.Type[ShotType].ProjectileImage.PixelHeight / 2;
 						}
 					}
 					if ((int)liveProjectiles.LastXPos() > (int)liveProjectiles.CurrentXPos())
