@@ -188,13 +188,13 @@ namespace Libra.Game_Code
             int ticks = System.Environment.TickCount;
 
             // TickCount becomes negative after it wraps, and this folds it back to a non-negative
-            // value.
+            // value, modulo 2^31 like the difference below.
             if (ticks < 0)
-                ticks += int.MaxValue;
+                ticks -= int.MinValue;
 
 
             // Milliseconds are converted to seconds. For example, 1500 to 1520 gives 0.02.
-            lastTime = (ticks - LastTick) / 1000.0f;
+            lastTime = ((ticks - LastTick) & int.MaxValue) / 1000.0f;
             LastTick = ticks;
 
             return lastTime;

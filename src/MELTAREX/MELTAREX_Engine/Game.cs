@@ -130,14 +130,15 @@ namespace MELTAREX.MELTAREX_Engine
             // update timing information:
             int Millisec = Environment.TickCount;
 
-            // A negative tick count is shifted up by Int32.MaxValue so the subtraction below works
-            // from a non-negative value.
+            // A negative tick count is shifted up by 2^31 so the subtraction below works from a
+            // non-negative value, and the difference is taken modulo 2^31 so it stays right across
+            // the wrap.
             if (Millisec < 0)
-                Millisec += Int32.MaxValue;
+                Millisec -= Int32.MinValue;
 
             // Example: ticks of 1000 then 1016 give 0.016 s. A 500 ms gap gives 0.5, which the cap
             // below cuts to 0.033.
-            Elapsed = (Millisec - (long)_lastTick) / 1000.0f; // change in time in seconds
+            Elapsed = ((Millisec - (long)_lastTick) & Int32.MaxValue) / 1000.0f; // change in time in seconds
 
             // this is a kludge to fix a problem we're having with elapsed time
             // basically the game pauses for a while. the delta-t is huge,

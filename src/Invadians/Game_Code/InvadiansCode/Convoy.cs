@@ -610,7 +610,8 @@ namespace Invadians.Game_Code.InvadiansCode
               numInFlight += 1;
               }
             }
-          this.NextDecisionTime = CurrentTime + this.milliSecsBetweenAIRoutine;
+          // Kept on the caller's clock, which counts modulo 2^31, so decisions go on across its wrap.
+          this.NextDecisionTime = (CurrentTime + this.milliSecsBetweenAIRoutine) & Int32.MaxValue;
           }
         } // End AlienDecisions.
       public bool ReachedGround()

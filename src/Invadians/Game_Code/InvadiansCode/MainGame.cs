@@ -206,13 +206,14 @@ namespace Invadians.Game_Code.InvadiansCode
         /// </summary>
         public void StartNewGame(int currentHiScore)
         {
-            // TickCount goes negative once the machine has been up long enough. Adding
-            // Int32.MaxValue keeps the reading non-negative, so a tick of -5 becomes 2147483642.
-            // The same folding is used everywhere this class reads the clock, so all timestamps
-            // stay comparable.
+            // TickCount goes negative once the machine has been up long enough. Subtracting
+            // Int32.MinValue keeps the reading non-negative and counting on modulo 2^31, so a tick
+            // of -5 becomes 2147483643. The same folding is used everywhere this class reads the
+            // clock, and differences are taken modulo 2^31, so timestamps stay comparable across
+            // the wrap.
             int tm1 = System.Environment.TickCount;
             if (tm1 < 0)
-                tm1 += Int32.MaxValue;
+                tm1 -= Int32.MinValue;
 
             Level = 1;
             // Update measures its first delta from here, so the first frame of a new game does not
@@ -242,10 +243,10 @@ namespace Invadians.Game_Code.InvadiansCode
             // LastUpdateTime.
             int tm1 = System.Environment.TickCount;
             if (tm1 < 0)
-                tm1 += Int32.MaxValue;
+                tm1 -= Int32.MinValue;
 
             long tm2 = tm1;
-            long tmDelta = tm2 - LastUpdateTime;
+            long tmDelta = (tm2 - LastUpdateTime) & Int32.MaxValue;
 
             LastUpdateTime = tm2;
 
@@ -296,7 +297,7 @@ namespace Invadians.Game_Code.InvadiansCode
             {
                 // The level banner stays up for 2000 ms after it is started, measured on the
                 // folded tick clock.
-                if (tm2 - DisplayLevelStartTime >= 2000)
+                if (((tm2 - DisplayLevelStartTime) & Int32.MaxValue) >= 2000)
                     DisplayingLevel = false;
             }
             DisplayCurrentScore.AlterNumber(PointsWon);
@@ -435,7 +436,7 @@ namespace Invadians.Game_Code.InvadiansCode
 
                     int tm1 = System.Environment.TickCount;
                     if (tm1 < 0)
-                        tm1 += Int32.MaxValue;
+                        tm1 -= Int32.MinValue;
 
                     DisplayLevelStartTime = tm1;
                     // The extra life is granted only on reaching exactly level 6, so it is given

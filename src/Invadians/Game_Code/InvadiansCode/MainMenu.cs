@@ -584,10 +584,10 @@ public class MainMenu
 	    CurrentNameIndex = 0;
 	    CurrentTablePosition = findex+1;
 		      
-	    // TickCount wraps to negative after about 24.9 days of uptime; adding int.MaxValue keeps
-	    // the stamp non-negative.
+	    // TickCount wraps to negative after about 24.9 days of uptime; subtracting int.MinValue
+	    // keeps the stamp non-negative, counting on modulo 2^31.
 	    int RunTimeStamp = Environment.TickCount;//Had to do it this way, "& int.MaxValue" wouldn't work
-	    if( RunTimeStamp < 0 ) RunTimeStamp = RunTimeStamp + int.MaxValue;
+	    if( RunTimeStamp < 0 ) RunTimeStamp = RunTimeStamp - int.MinValue;
  	    TimeOfLastCall = RunTimeStamp;
 	    FlashTimer = 0;
 	    UnderScoreDisplayed = true;
@@ -638,11 +638,10 @@ public class MainMenu
         // Same wrap handling as when name entry starts, so elapsed time is measured on the same
         // scale.
         int RunTimeStamp = Environment.TickCount;//Had to do it this way, "& int.MaxValue" wouldn't work
-        if( RunTimeStamp < 0 ) RunTimeStamp = RunTimeStamp + int.MaxValue;
+        if( RunTimeStamp < 0 ) RunTimeStamp = RunTimeStamp - int.MinValue;
         long ThisRunTime = RunTimeStamp;
-        // Across a TickCount wrap this difference can be negative, which only delays the next
-        // blink.
-        long ElapsedTime = ThisRunTime - TimeOfLastCall;
+        // Taken modulo 2^31, so it stays right across a TickCount wrap.
+        long ElapsedTime = (ThisRunTime - TimeOfLastCall) & int.MaxValue;
         FlashTimer = (FlashTimer + ElapsedTime);
         TimeOfLastCall = ThisRunTime; 
         // The underscore under the current letter toggles every 500 ms of accumulated frame time;

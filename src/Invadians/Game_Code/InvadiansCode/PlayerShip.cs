@@ -444,9 +444,10 @@ namespace Invadians.Game_Code.InvadiansCode
         {
             // Get current tick
             int CurrentTick = System.Environment.TickCount;
-            // Shifts a negative tick count into the positive range so the time difference against
-            // LastBulletFiredTime stays non-negative.
-            if (CurrentTick < 0) CurrentTick += int.MaxValue;
+            // Shifts a negative tick count into the positive range, modulo 2^31, and the time
+            // difference against LastBulletFiredTime is taken modulo 2^31 too, so it stays
+            // non-negative across the wrap.
+            if (CurrentTick < 0) CurrentTick -= int.MinValue;
             long CurrentTime = (long) CurrentTick;
 
     	    if (Status != DESTROYED && Status != EXPLODING)
@@ -454,7 +455,7 @@ namespace Invadians.Game_Code.InvadiansCode
                 if (FirePressed == true) {
                     // With FastFireRate at 1 the ship fires at most once per 500 ms, at 2 once per
                     // 250 ms. Holding fire only shoots when a button event calls this method.
-                    if ((CurrentTime - LastBulletFiredTime) > (milliSecsBetweenShots / FastFireRate)) {
+                    if (((CurrentTime - LastBulletFiredTime) & int.MaxValue) > (milliSecsBetweenShots / FastFireRate)) {
                         // Weapon 6 passes 0 as the third argument where the other weapons pass 3.
                         // Weapon 5 skips the centre shot and fires the two side shots below
                         // instead.
