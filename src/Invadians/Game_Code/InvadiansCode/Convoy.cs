@@ -20,10 +20,6 @@ namespace Invadians.Game_Code.InvadiansCode
     // Define some constants for the convoy.
       private const int NUM_CONVOY_ROWS = 6;
       private const int NUM_CONVOY_COLUMNS = 10;
-      /// <summary>
-      /// This is 60. Several loops below hard-code 60 and 10 instead of using these constants, so
-      /// changing the grid size means changing those loops too.
-      /// </summary>
       private const int TOTAL_IN_CONVOY = NUM_CONVOY_ROWS * NUM_CONVOY_COLUMNS;
       // Define some constants specific to the types of ships in the convoy
       private const int FLAGSHIP = 60; // The value of the flagship and its type of convoy layout value.
@@ -98,11 +94,6 @@ namespace Invadians.Game_Code.InvadiansCode
       private short ConvoyOffsetX;  // relative position of columns zero
       private short ConvoyOffsetY;  // relative position of rows zero
       private short ConvoySpeed;    // Gets faster as things progress
-      /// <summary>
-      /// MoveConvoy compares this against IN_FLIGHT (2) and EXPLODING (4) rather than literal
-      /// numbers. Those constants therefore also act as the "right" and "down" values here, so
-      /// changing their values changes how the convoy moves.
-      /// </summary>
       private short ConvoyDirection; // if 2, then going right; if 1, going left; if 4, stepping down                          
       /// <summary>
       /// Each pixel stepped down adds HALF_ALIEN_WIDTH (15), and the step ends at HALF_SHIP_HEIGHT
@@ -282,7 +273,7 @@ namespace Invadians.Game_Code.InvadiansCode
         } // End Public Void Update()
       void UpdateAnimation(short Frames)
         {
-          for (int index=0; index<60; index++)
+          for (int index=0; index<TOTAL_IN_CONVOY; index++)
             alien_UpdateAnimation(index, Frames);
         }
       /// <summary>
@@ -317,7 +308,7 @@ namespace Invadians.Game_Code.InvadiansCode
         // If no column holds a live alien, this ends at 10 and Highest_X ends at -1.
         LowestAlien_X = LowestAlien_X_Index;
           // Loop through the columns and determine the right most column of aliens.
-        for (Highest_X_Index = 9; Highest_X_Index >= 0; Highest_X_Index--)
+        for (Highest_X_Index = NUM_CONVOY_COLUMNS - 1; Highest_X_Index >= 0; Highest_X_Index--)
           {
           short alienStatus = NOT_PRESENT;
           for (short yIndex = 0; yIndex < NUM_CONVOY_ROWS; yIndex++)
@@ -336,7 +327,7 @@ namespace Invadians.Game_Code.InvadiansCode
           while (PixelsMoved > 0)
             {
             // Does the convoy need to move right
-            if (ConvoyDirection == IN_FLIGHT)
+            if (ConvoyDirection == 2)
               {
               ConvoyOffsetX += 1;
               // Keep track of the number of pixels moved in the X direction
@@ -345,12 +336,12 @@ namespace Invadians.Game_Code.InvadiansCode
               if ((Highest_X * ALIEN_WIDTH + ConvoyOffsetX) >= (ScreenWidth - HALF_ALIEN_WIDTH-3))
                 {
                 // Reaching the right edge switches the convoy to the down step (value 4).
-                ConvoyDirection = EXPLODING;
+                ConvoyDirection = 4;
                 // Up the convoy speed
                 if (ConvoySpeed > 60)
                   ConvoySpeed -= 20;
                 else if (ConvoySpeed > 20)
-                  ConvoySpeed -= NUM_CONVOY_COLUMNS;
+                  ConvoySpeed -= 10;
                 else if (ConvoySpeed > 14)
                   ConvoySpeed -= 2;                   
                 }
@@ -364,18 +355,18 @@ namespace Invadians.Game_Code.InvadiansCode
               // Does it need to change direction
               if ((LowestAlien_X * ALIEN_WIDTH + ConvoyOffsetX) <= (0 + HALF_ALIEN_WIDTH))
                 {
-                ConvoyDirection = EXPLODING;
+                ConvoyDirection = 4;
                 // Up the convoy speed
                 if (ConvoySpeed > 60)
                   ConvoySpeed -= 20;
                 else if (ConvoySpeed > 20)
-                  ConvoySpeed -= NUM_CONVOY_COLUMNS;
+                  ConvoySpeed -= 10;
                 else if (ConvoySpeed > 14)
                   ConvoySpeed -= 2;
                 }
               }
             // Else must be time to move down.
-            else if (ConvoyDirection == EXPLODING)
+            else if (ConvoyDirection == 4)
               {
               // Below the screen the convoy stops moving down. StepsDown is set to 50 instead of
               // being increased.
@@ -395,7 +386,7 @@ namespace Invadians.Game_Code.InvadiansCode
                 if ((Highest_X * ALIEN_WIDTH + ConvoyOffsetX) > (ScreenWidth - ALIEN_WIDTH))
                   ConvoyDirection = 1;
                 else
-                  ConvoyDirection = IN_FLIGHT;
+                  ConvoyDirection = 2;
                 StepsDown = 0;
                 }
               }
@@ -403,7 +394,7 @@ namespace Invadians.Game_Code.InvadiansCode
             PixelsMoved -= 1;
             } // Pixels Moved end
           // Because the alien convoy was moved, we have to update their positions as well.
-          for (int k = 0; k < 60; k++)
+          for (int k = 0; k < TOTAL_IN_CONVOY; k++)
             {
             // Only aliens that are IN_CONVOY get the accumulated shift. Fliers keep their own
             // coordinates and rejoin using the live ConvoyOffsetX and ConvoyOffsetY.
@@ -414,7 +405,7 @@ namespace Invadians.Game_Code.InvadiansCode
       // Apply the movement of fliers
       private void MoveFliers(short HorizontalFlightPixelsMoved, short VerticalFlightPixelsMoved)
         {
-        for (int k = 0; k < 60; k++)
+        for (int k = 0; k < TOTAL_IN_CONVOY; k++)
           {
           alien_UpdatePositionInFlight(k, HorizontalFlightPixelsMoved, VerticalFlightPixelsMoved);
           }
@@ -424,50 +415,50 @@ namespace Invadians.Game_Code.InvadiansCode
         {
         // Set the visibility and animation frames of all the sprites for this animation frames, and only enough to set.
         // Initially everything is hidden.
-        for (int Index = 0; Index < 60; Index++) ShipImages[Index].Visibility = Visibility.Collapsed;
+        for (int Index = 0; Index < TOTAL_IN_CONVOY; Index++) ShipImages[Index].Visibility = Visibility.Collapsed;
       // Display the alien:
-            BitmapImage[] TempImageArray; int tempStatus;
-            for (int index = 0; index < 60; index++) // Cycle through the original list of 60 aliens in the convoy and set invidiual properties of each.
+            BitmapImage[] AlienFrames; int tempStatus;
+            for (int index = 0; index < TOTAL_IN_CONVOY; index++) // Cycle through the original list of 60 aliens in the convoy and set invidiual properties of each.
             {
                 // Each status has its own drawing pass, but a slot holds only one status at a
                 // time, so each image is set at most once per call.
                 if (StatusForAlien[index] == IN_CONVOY)
                 {
                 int type = ConvoyLayout[index];
-                if (type == FLAGSHIP) TempImageArray = yellowAlien;
-                else if (type == REDSHIP) TempImageArray = redAlien;
-                else if (type == PURPLESHIP) TempImageArray = purpleAlien;
-                else if (type == BLUESHIP) TempImageArray = blueAlien;
-                else TempImageArray = null;
+                if (type == FLAGSHIP) AlienFrames = yellowAlien;
+                else if (type == REDSHIP) AlienFrames = redAlien;
+                else if (type == PURPLESHIP) AlienFrames = purpleAlien;
+                else if (type == BLUESHIP) AlienFrames = blueAlien;
+                else AlienFrames = null;
                     // Size of the alien image
-                int width = TempImageArray[AnimationStageForAlien[index]].PixelWidth;
-                int height = TempImageArray[AnimationStageForAlien[index]].PixelHeight;
+                int width = AlienFrames[AnimationStageForAlien[index]].PixelWidth;
+                int height = AlienFrames[AnimationStageForAlien[index]].PixelHeight;
                 // Positions are centre points. Half the current frame size is subtracted so frames
                 // of different sizes stay centred.
                 Res.SetPos(ShipImages[index], CurrentXForAlien[index] - width / 2, CurrentYForAlien[index] - height / 2);
-                ShipImages[index].Source = TempImageArray[AnimationStageForAlien[index]];
+                ShipImages[index].Source = AlienFrames[AnimationStageForAlien[index]];
                 ShipImages[index].Visibility = Visibility.Visible;
                 }
             }
         // Display the aliens in flight:
-            for (int index = 0; index < 60; index++)
+            for (int index = 0; index < TOTAL_IN_CONVOY; index++)
             {
             if (StatusForAlien[index] == IN_FLIGHT)
                 {
                 int type = ConvoyLayout[index];
-                if (type == FLAGSHIP) TempImageArray = yellowAlien;
-                else if (type == REDSHIP) TempImageArray = redAlien;
-                else if (type == PURPLESHIP) TempImageArray = purpleAlien;
-                else if (type == BLUESHIP) TempImageArray = blueAlien;
-                else TempImageArray = null;
-                int width = TempImageArray[AnimationStageForAlien[index]].PixelWidth;
-                int height = TempImageArray[AnimationStageForAlien[index]].PixelHeight;
+                if (type == FLAGSHIP) AlienFrames = yellowAlien;
+                else if (type == REDSHIP) AlienFrames = redAlien;
+                else if (type == PURPLESHIP) AlienFrames = purpleAlien;
+                else if (type == BLUESHIP) AlienFrames = blueAlien;
+                else AlienFrames = null;
+                int width = AlienFrames[AnimationStageForAlien[index]].PixelWidth;
+                int height = AlienFrames[AnimationStageForAlien[index]].PixelHeight;
                 Res.SetPos(ShipImages[index], CurrentXForAlien[index] - width / 2, CurrentYForAlien[index] - height / 2);
-                ShipImages[index].Source = TempImageArray[AnimationStageForAlien[index]];
+                ShipImages[index].Source = AlienFrames[AnimationStageForAlien[index]];
                 ShipImages[index].Visibility = Visibility.Visible;
                 }
             }
-        for (int index = 0; index < 60; index++)
+        for (int index = 0; index < TOTAL_IN_CONVOY; index++)
             {
             tempStatus = StatusForAlien[index];
             if (tempStatus == EXPLODING_IN_CONVOY ||
@@ -510,7 +501,7 @@ namespace Invadians.Game_Code.InvadiansCode
         int YValue = -1;
         int rValue = 0;
         int collisionIndex = -1;
-        for (int index=0; index<60; index++)
+        for (int index=0; index<TOTAL_IN_CONVOY; index++)
           if (alien_CollisionDetected(index, LeftX, RightX, TopY, BottomY))
             if (alien_YPos(index) > YValue)
               {
@@ -534,7 +525,7 @@ namespace Invadians.Game_Code.InvadiansCode
         int XValue = -1;
         int rValue = 0;
         int collisionIndex = -1;
-        for (int index=0; index < 60; index++)
+        for (int index=0; index < TOTAL_IN_CONVOY; index++)
           if (alien_CollisionDetected(index, LeftX, RightX, TopY, BottomY))
             if (alien_XPos(index) > XValue)
               {
@@ -557,7 +548,7 @@ namespace Invadians.Game_Code.InvadiansCode
         int XValue = 999;
         int rValue = 0;
         int collisionIndex = -1;
-        for (int index=0; index<60; index++)
+        for (int index=0; index<TOTAL_IN_CONVOY; index++)
           if (alien_CollisionDetected(index, LeftX, RightX, TopY, BottomY))
             if (alien_XPos(index) < XValue)
               {
@@ -599,11 +590,11 @@ namespace Invadians.Game_Code.InvadiansCode
               {
               // Starts at a random slot and walks forward, wrapping past 59, to the next IN_CONVOY
               // alien. The numInConvoy > 0 check guarantees that this walk finds one.
-              int indexToLaunch = Math.Abs(randomNumbers.Next() % 60);  // about equal as vb's (rnd() * 60) % 60;
+              int indexToLaunch = Math.Abs(randomNumbers.Next() % TOTAL_IN_CONVOY);  // about equal as vb's (rnd() * 60) % 60;
               while (StatusForAlien[indexToLaunch] != IN_CONVOY)
                 {
                 indexToLaunch += 1;
-                indexToLaunch %= 60;
+                indexToLaunch %= TOTAL_IN_CONVOY;
                 }
               alien_Launch(indexToLaunch);
               numInConvoy -= 1;
@@ -617,12 +608,12 @@ namespace Invadians.Game_Code.InvadiansCode
       public bool ReachedGround()
         {
         bool ReturnValue = false;
-        // Scans from the bottom row upward. Setting i to -1 and j to 10 ends both loops at the
-        // first in-convoy alien found, so only that one alien's Y is compared with the screen
-        // height.
-        for(int i = 5; i >= 0; i--)
+        // Scans from the bottom row upward. Setting i to -1 and j to NUM_CONVOY_COLUMNS ends both
+        // loops at the first in-convoy alien found, so only that one alien's Y is compared with the
+        // screen height.
+        for(int i = NUM_CONVOY_ROWS - 1; i >= 0; i--)
           {
-          for(int j = 0; j < 10; j++)
+          for(int j = 0; j < NUM_CONVOY_COLUMNS; j++)
             {
             if(StatusForAlien[i * NUM_CONVOY_COLUMNS + j] == IN_CONVOY)
               {
@@ -642,7 +633,7 @@ namespace Invadians.Game_Code.InvadiansCode
                 ReturnValue = true;
                 }
               i = -1;
-              j = 10;
+              j = NUM_CONVOY_COLUMNS;
               }
             }
           }
@@ -651,7 +642,7 @@ namespace Invadians.Game_Code.InvadiansCode
       public short NumAliensPresent()
         {
         short NumAliensPresent = 0;
-        for (int i=0; i<60; i++)
+        for (int i=0; i<TOTAL_IN_CONVOY; i++)
           {
           if (StatusForAlien[i] != NOT_PRESENT)
             NumAliensPresent += 1;
@@ -661,7 +652,7 @@ namespace Invadians.Game_Code.InvadiansCode
       public short NumAliens(short StatusValue)
         {
         short NumAliens = 0;
-        for (int i=0; i<60; i++)
+        for (int i=0; i<TOTAL_IN_CONVOY; i++)
           {
           if (StatusForAlien[i] == StatusValue)
             NumAliens += 1;
@@ -673,7 +664,7 @@ namespace Invadians.Game_Code.InvadiansCode
       public int DestroyThisLevelsConvoy()
         {
         int Score = 0;
-        for (int i = 0; i < 60; i++)
+        for (int i = 0; i < TOTAL_IN_CONVOY; i++)
           {
           // Only live aliens score and explode. Aliens already exploding add nothing.
           if (StatusForAlien[i] == IN_CONVOY || StatusForAlien[i] == IN_FLIGHT)
@@ -691,13 +682,13 @@ namespace Invadians.Game_Code.InvadiansCode
         int ReturnValue;
       // Starts above any realistic squared distance. If no alien is live, the defaults 100 and
       // -100 are returned.
-      int Temp = 268435455;
+      int ClosestDistance = 268435455;
       int CurrentXValue;
       int CurrentYValue;
       int ClosestXValue = 100;
       int ClosestYValue = -100;
 
-      for (int Index = 0; Index < 60; Index++)
+      for (int Index = 0; Index < TOTAL_IN_CONVOY; Index++)
         {
           int tempStatusValue = StatusForAlien[Index];
           if ((tempStatusValue == IN_FLIGHT) || (tempStatusValue == IN_CONVOY))
@@ -707,8 +698,8 @@ namespace Invadians.Game_Code.InvadiansCode
             // The distance is squared and never rooted, which is enough for comparing which alien
             // is closer.
             DistanceFromShip = ((CurrentXValue - xPos) * (CurrentXValue - xPos)) + ((CurrentYValue - yPos) * (CurrentYValue - yPos));
-            if (DistanceFromShip < Temp)
-              { ClosestXValue = CurrentXValue; ClosestYValue = CurrentYValue; Temp = DistanceFromShip; }
+            if (DistanceFromShip < ClosestDistance)
+              { ClosestXValue = CurrentXValue; ClosestYValue = CurrentYValue; ClosestDistance = DistanceFromShip; }
           }
         }
       // Return x in the high word and y in the low word.
@@ -818,8 +809,9 @@ namespace Invadians.Game_Code.InvadiansCode
           }
         else
           {
-          // 1000 is returned for an empty slot so callers can tell it apart from a frame index.
-          return 1000;
+          // NOT_PRESENT is returned for an empty slot so callers can tell it apart from a frame
+          // index.
+          return NOT_PRESENT;
           }
         }
       // Determines if an alien or ship has had a collision with another object.
@@ -852,21 +844,21 @@ namespace Invadians.Game_Code.InvadiansCode
             case NO_SHIP: break;
             case PURPLESHIP: // Bounding box purple
                          xSmallCollisionOffset = 14;
-                         xLargeCollisionOffset = HALF_ALIEN_WIDTH;
+                         xLargeCollisionOffset = 15;
                          ySmallCollisionOffset = 13;
                          yLargeCollisionOffset = 13;
                          break;
             case FLAGSHIP: // Bounding box yellow
-                        xSmallCollisionOffset = HALF_ALIEN_WIDTH;
-                        xLargeCollisionOffset = HALF_ALIEN_WIDTH;
-                        ySmallCollisionOffset = HALF_ALIEN_WIDTH;
-                        yLargeCollisionOffset = HALF_ALIEN_WIDTH;
+                        xSmallCollisionOffset = 15;
+                        xLargeCollisionOffset = 15;
+                        ySmallCollisionOffset = 15;
+                        yLargeCollisionOffset = 15;
                         break;
             case REDSHIP:// Bounding box red
                         xSmallCollisionOffset = 14;
                         xLargeCollisionOffset = 14;
                         ySmallCollisionOffset = 13;
-                        yLargeCollisionOffset = HALF_ALIEN_WIDTH;
+                        yLargeCollisionOffset = 15;
                         break;
             case BLUESHIP:// Bounding box blue
                         xSmallCollisionOffset = 13;
@@ -928,7 +920,7 @@ namespace Invadians.Game_Code.InvadiansCode
           // pass. In flight the threshold doubles.
           if (Math.Abs(randomNumbers.Next()) % 1000 <= Aggression)
             {
-            projectiles.AddProjectile(CurrentXForAlien[index], (short)(CurrentYForAlien[index] + ALIEN_HEIGHT / 2), 4, 2, 1);
+            projectiles.AddProjectile(CurrentXForAlien[index], (short)(CurrentYForAlien[index] + ALIEN_HEIGHT / 2), ConstantValues.DOWN, ConstantValues.NORMAL_ALIEN_BULLETS, ConstantValues.ALIEN_SHOT);
             }
           }
         else if (StatusForAlien[index] == IN_FLIGHT)
@@ -964,7 +956,7 @@ namespace Invadians.Game_Code.InvadiansCode
             // An alien might shoot if it's close to the player's ship.
             if ((Math.Abs(randomNumbers.Next() % 1000)) <= Aggression * 2)
               {
-              projectiles.AddProjectile(CurrentXForAlien[index], (short)(CurrentYForAlien[index] + ALIEN_HEIGHT / 2), 4, 2, 1);
+              projectiles.AddProjectile(CurrentXForAlien[index], (short)(CurrentYForAlien[index] + ALIEN_HEIGHT / 2), ConstantValues.DOWN, ConstantValues.NORMAL_ALIEN_BULLETS, ConstantValues.ALIEN_SHOT);
               }
             // If an alien goes off the edge, move on to the next flight stage.
             if ((CurrentXForAlien[index] < ALIEN_WIDTH) ||
@@ -1040,110 +1032,110 @@ namespace Invadians.Game_Code.InvadiansCode
         }
     private void alien_DropBonus(int index, Int16 Aggression, Projectiles projectiles)
         {
-          int DirectionToDrop = 0;
+          int BonusToDrop = 0;
           int rand = System.Math.Abs(randomNumbers.Next());
           switch (Aggression)
             {
             case 1: // Level 1
             { 
-              // At level 1, two out of three results drop kind 10 and the rest drop nothing. Zero
-              // means no drop in every level's table.
+              // At level 1, two out of three results drop SHIELD_BONUS and the rest drop nothing.
+              // Zero means no drop in every level's table.
               if (rand % 3 <= 1) 
-                DirectionToDrop = 10;
+                BonusToDrop = ConstantValues.SHIELD_BONUS;
               break;
             }
             case 2: // Level 2
             {
             rand = rand % 3;
             if (rand == 0)
-              DirectionToDrop = 10;
+              BonusToDrop = ConstantValues.SHIELD_BONUS;
             else if (rand == 1)
-              DirectionToDrop = 11;
+              BonusToDrop = ConstantValues.POINTS_BONUS;
             break;
             }
             case 3: // Level 3
             {
             rand %= 4;
             if (rand == 0)
-              DirectionToDrop = 11;
+              BonusToDrop = ConstantValues.POINTS_BONUS;
             else if (rand <= 2)
-              DirectionToDrop = 17;
+              BonusToDrop = ConstantValues.SPEED_UP_PLAYERSHIP;
             break;
             }
             case 4: // Level 4
             {
             rand %= 4;
             if (rand == 0)
-              DirectionToDrop = 11;
+              BonusToDrop = ConstantValues.POINTS_BONUS;
             else if (rand == 1)
-              DirectionToDrop = 9;
+              BonusToDrop = ConstantValues.FAST_FIRE_BONUS;
             else if (rand == 2)
-              DirectionToDrop = 12;
+              BonusToDrop = ConstantValues.FAST_TRAVEL_BONUS;
             else if (rand == 3)
-              DirectionToDrop = 17;
+              BonusToDrop = ConstantValues.SPEED_UP_PLAYERSHIP;
             break;
             }
             case 5: // Level 5
             {
             rand %= 6;
             if (rand == 0)
-              DirectionToDrop = 9;
+              BonusToDrop = ConstantValues.FAST_FIRE_BONUS;
             else if (rand == 1)
-              DirectionToDrop = 12;
+              BonusToDrop = ConstantValues.FAST_TRAVEL_BONUS;
             else if (rand == 2)
-              DirectionToDrop = 14;
+              BonusToDrop = ConstantValues.HOMING_BONUS;
             else if (rand == 3)
-              DirectionToDrop = 17;
+              BonusToDrop = ConstantValues.SPEED_UP_PLAYERSHIP;
             else if (rand == 4)
-              DirectionToDrop = 18;
+              BonusToDrop = ConstantValues.EXTRA_LIFE;
             else if (rand == 5)
-              DirectionToDrop = 11;
+              BonusToDrop = ConstantValues.POINTS_BONUS;
             break;
             }
             case 6: // Level 6
             {
             rand %= 3;
             if (rand == 0)
-              DirectionToDrop = 16;
+              BonusToDrop = ConstantValues.SMART_BOMB_BONUS;
             else if (rand == 1)
-              DirectionToDrop = 18;
+              BonusToDrop = ConstantValues.EXTRA_LIFE;
             else if (rand == 2)
-              DirectionToDrop = 13;
+              BonusToDrop = ConstantValues.TRIPLE_FIRE_BONUS;
             break;
             }
-            // Level 7 and above picks evenly from kinds 9 to 18.
+            // Level 7 and above picks evenly from every bonus, FAST_FIRE_BONUS to EXTRA_LIFE.
             default: // Level 7 and up
             {
             rand %= 10;
             if (rand == 0)
-              DirectionToDrop = 9;
+              BonusToDrop = ConstantValues.FAST_FIRE_BONUS;
             else if (rand == 1)
-              DirectionToDrop = 10;
+              BonusToDrop = ConstantValues.SHIELD_BONUS;
             else if (rand == 2)
-              DirectionToDrop = 11;
+              BonusToDrop = ConstantValues.POINTS_BONUS;
             else if (rand == 3)
-              DirectionToDrop = 12;
+              BonusToDrop = ConstantValues.FAST_TRAVEL_BONUS;
             else if (rand == 4)
-              DirectionToDrop = 13;
+              BonusToDrop = ConstantValues.TRIPLE_FIRE_BONUS;
             else if (rand == 5)
-              DirectionToDrop = 14;
+              BonusToDrop = ConstantValues.HOMING_BONUS;
             else if (rand == 6)
-              DirectionToDrop = 15;
+              BonusToDrop = ConstantValues.FIREWORK_BONUS;
             else if (rand == 7)
-              DirectionToDrop = 16;
+              BonusToDrop = ConstantValues.SMART_BOMB_BONUS;
             else if (rand == 8)
-              DirectionToDrop = 17;
+              BonusToDrop = ConstantValues.SPEED_UP_PLAYERSHIP;
             else if (rand == 9)
-              DirectionToDrop = 18;
+              BonusToDrop = ConstantValues.EXTRA_LIFE;
             break;
             }
             }// End switch
-        if (DirectionToDrop != 0)
+        if (BonusToDrop != 0)
           {
           // The bonus is sent as a projectile from the flagship's lower edge, with its kind passed
-          // where ordinary shots pass 2.
+          // where ordinary shots pass NORMAL_ALIEN_BULLETS.
           projectiles.AddProjectile(CurrentXForAlien[index], (short)(CurrentYForAlien[index] + ALIEN_HEIGHT/2),
-                                    4, (short)DirectionToDrop, 1);
+                                    ConstantValues.DOWN, (short)BonusToDrop, ConstantValues.ALIEN_SHOT);
           }
         }// End void alien_Bonus
 #endregion
