@@ -77,15 +77,15 @@ namespace Invadians.Game_Code.InvadiansCode
         public PlayerShip(System.Windows.Controls.Canvas layer, BitmapImage imgShip, BitmapImage[] imgExploding, BitmapImage[] imgInvulnerable, BitmapImage imgLife, int ScreenWidth, int ScreenHeight)
         {
             Layer = layer;
-    	    ShipType = ACTIVE;
+    	    ShipType = 0;
             WeaponType = 0;
             ShipSpeed = 150;
-    	    Energy = NUM_FRAMES_IN_EXPLODING_ANIM;
+    	    Energy = 10;
     	    CurrentX = 50;
     	    CurrentY = (short) (ScreenHeight - 47);
     	    Status = ACTIVE;
     	    AnimationStage = 0;
-    	    Direction = ACTIVE;
+    	    Direction = ConstantValues.NOT_MOVING;
 
             SurfaceReady = false;
 
@@ -158,16 +158,16 @@ namespace Invadians.Game_Code.InvadiansCode
                 {
                     // Each explosion frame is centred on the ship using that frame's own pixel
                     // size, so frames of different sizes stay aligned.
-                    imageShip.Source = bmimageShipExploding[(int) AnimationStage];
+                    imageShip.Source = bmimageShipExploding[AnimationStage];
                 }
                 else if (Status == INVINCIBLE)
                 {
-                    imageShip.Source = bmimageShipInvulnerable[(int)AnimationStage];
+                    imageShip.Source = bmimageShipInvulnerable[AnimationStage];
                 }
                 if (Status == INVINCIBLE)
                     Res.SetPos(imageShip, CurrentX - HALF_SHIP_IMAGE_WIDTH - 1, CurrentY - HALF_SHIP_IMAGE_HEIGHT - 2);
                 else if (Status == EXPLODING)
-                    Res.SetPos(imageShip, CurrentX - bmimageShipExploding[(int)AnimationStage].PixelWidth / 2, CurrentY - bmimageShipExploding[(int)AnimationStage].PixelHeight / 2);
+                    Res.SetPos(imageShip, CurrentX - bmimageShipExploding[AnimationStage].PixelWidth / 2, CurrentY - bmimageShipExploding[AnimationStage].PixelHeight / 2);
                 else
                     Res.SetPos(imageShip, CurrentX - HALF_SHIP_IMAGE_WIDTH, CurrentY - HALF_SHIP_IMAGE_HEIGHT);
                 imageShip.Visibility = Visibility.Visible;
@@ -252,10 +252,10 @@ namespace Invadians.Game_Code.InvadiansCode
     	    {
     		    switch (Direction)
     		    {
-		    	    case ACTIVE:
+		    	    case ConstantValues.NOT_MOVING:
 				        break;
 
-		    	    case 1:
+		    	    case ConstantValues.LEFT:
 				        CurrentX -= PixelsMoved;
 				        // The ship is kept within 28 px (HALF_SHIP_WIDTH) of either screen edge.
 				        // It uses the hit width, not the wider image width.
@@ -264,7 +264,7 @@ namespace Invadians.Game_Code.InvadiansCode
 				        }
 				        break;
 
-		    	    case 2:
+		    	    case ConstantValues.RIGHT:
 			        	CurrentX += PixelsMoved;
 		    		    if (CurrentX > ScreenWidth - HALF_SHIP_WIDTH) {
 				    	    CurrentX = (short) (ScreenWidth - HALF_SHIP_WIDTH);
@@ -305,7 +305,7 @@ namespace Invadians.Game_Code.InvadiansCode
     		        // on Draw and UpdatePosition do nothing.
     		        if (AnimationStage >= MaxAnimationStage)
                     {
-    			        AnimationStage = ACTIVE;
+    			        AnimationStage = 0;
     		            if (Status == EXPLODING)
                         {
     				        Status = DESTROYED;
@@ -324,17 +324,17 @@ namespace Invadians.Game_Code.InvadiansCode
         */
         public void ButtonPressed(int Button, Projectiles projectiles)
         {
-            // Buttons 3 and 4 (up and down) change no key state. They only recompute the direction
+            // UP and DOWN change no key state. They only recompute the direction
             // from the left and right keys.
             switch(Button)
             {
-                case 1:
+                case ConstantValues.LEFT:
                     LeftPressed = true;
                     break;
-                case 2:
+                case ConstantValues.RIGHT:
                     RightPressed = true;
                     break;
-                case 5:
+                case ConstantValues.FIRE:
                     FirePressed = true;
                     break;
             }
@@ -351,13 +351,13 @@ namespace Invadians.Game_Code.InvadiansCode
         {
             switch (Button)
             {
-                case 1:
+                case ConstantValues.LEFT:
                     LeftPressed = false;
                     break;
-                case 2:
+                case ConstantValues.RIGHT:
                     RightPressed = false;
                     break;
-                case 5:
+                case ConstantValues.FIRE:
                     FirePressed = false;
                     break;
             }
@@ -370,39 +370,39 @@ namespace Invadians.Game_Code.InvadiansCode
         public void UpButtonPressed(bool Pressed)
         {
             if (Pressed)
-                ButtonPressed(3, null);
+                ButtonPressed(ConstantValues.UP, null);
             else
-                ButtonReleased(3);
+                ButtonReleased(ConstantValues.UP);
         }
 
         public void DownButtonPressed(bool Pressed)
         {
             if (Pressed)
-                ButtonPressed(4, null);
+                ButtonPressed(ConstantValues.DOWN, null);
             else
-                ButtonReleased(4);
+                ButtonReleased(ConstantValues.DOWN);
         }
 
         public void LeftButtonPressed(bool Pressed)
         {
             if (Pressed)
-                ButtonPressed(1, null);
+                ButtonPressed(ConstantValues.LEFT, null);
             else
-                ButtonReleased(1);
+                ButtonReleased(ConstantValues.LEFT);
         }
         public void RightButtonPressed(bool Pressed)
         {
             if (Pressed)
-                ButtonPressed(2, null);
+                ButtonPressed(ConstantValues.RIGHT, null);
             else
-                ButtonReleased(2);
+                ButtonReleased(ConstantValues.RIGHT);
         }
         public void FireButtonPressed(bool Pressed, Projectiles projectiles)
         {
             if (Pressed)
-                ButtonPressed(5, projectiles);
+                ButtonPressed(ConstantValues.FIRE, projectiles);
             else
-                ButtonReleased(5);
+                ButtonReleased(ConstantValues.FIRE);
         }
         public void AutoFireButtonPressed(Projectiles projectiles)
         {
@@ -419,21 +419,21 @@ namespace Invadians.Game_Code.InvadiansCode
     	    if (LeftPressed == true && RightPressed == true)
             {
     		    // Staying still
-    		    Direction = ACTIVE;
+    		    Direction = ConstantValues.NOT_MOVING;
     	    }
     	    else if (LeftPressed == true)
             {
     		    // Going left
-    		    Direction = 1;
+    		    Direction = ConstantValues.LEFT;
     	    }
     	    else if (RightPressed == true)
             {
     		    // Going right
-    		    Direction = 2;
+    		    Direction = ConstantValues.RIGHT;
     	    }
     	    else
             {
-    		    Direction = ACTIVE;
+    		    Direction = ConstantValues.NOT_MOVING;
     	    }
         }
 
@@ -448,7 +448,7 @@ namespace Invadians.Game_Code.InvadiansCode
             // difference against LastBulletFiredTime is taken modulo 2^31 too, so it stays
             // non-negative across the wrap.
             if (CurrentTick < 0) CurrentTick -= int.MinValue;
-            long CurrentTime = (long) CurrentTick;
+            long CurrentTime = CurrentTick;
 
     	    if (Status != DESTROYED && Status != EXPLODING)
             {
@@ -456,19 +456,18 @@ namespace Invadians.Game_Code.InvadiansCode
                     // With FastFireRate at 1 the ship fires at most once per 500 ms, at 2 once per
                     // 250 ms. Holding fire only shoots when a button event calls this method.
                     if (((CurrentTime - LastBulletFiredTime) & int.MaxValue) > (milliSecsBetweenShots / FastFireRate)) {
-                        // Weapon 6 passes 0 as the third argument where the other weapons pass 3.
-                        // Weapon 5 skips the centre shot and fires the two side shots below
-                        // instead.
-                        if (WeaponType == 6)
-                            projectiles.AddProjectile(CurrentX, (short)(CurrentY - HALF_SHIP_IMAGE_HEIGHT), 0, WeaponType, 0);
-                        else if (WeaponType != 5)
-                            projectiles.AddProjectile(CurrentX, (short)(CurrentY - HALF_SHIP_IMAGE_HEIGHT), 3, WeaponType, 0);
-                        if (WeaponType == 5)
+                        // The homing missile starts NOT_MOVING where the other weapons go UP. Triple
+                        // fire skips the centre shot and fires the two side shots below instead.
+                        if (WeaponType == ConstantValues.HOMING_MISSILE)
+                            projectiles.AddProjectile(CurrentX, (short)(CurrentY - HALF_SHIP_IMAGE_HEIGHT), ConstantValues.NOT_MOVING, WeaponType, ConstantValues.PLAYER_SHOT);
+                        else if (WeaponType != ConstantValues.TRIPLE_FIRE_BULLETS)
+                            projectiles.AddProjectile(CurrentX, (short)(CurrentY - HALF_SHIP_IMAGE_HEIGHT), ConstantValues.UP, WeaponType, ConstantValues.PLAYER_SHOT);
+                        if (WeaponType == ConstantValues.TRIPLE_FIRE_BULLETS)
                         {
                             // The side shots leave 8 px either side of the centre, slightly below
                             // the ship's centre line.
-                            projectiles.AddProjectile((short)(CurrentX + 8), (short)(CurrentY + 2), 3, WeaponType, 0);
-                            projectiles.AddProjectile((short)(CurrentX - 8), (short)(CurrentY + 2), 3, WeaponType, 0);
+                            projectiles.AddProjectile((short)(CurrentX + 8), (short)(CurrentY + 2), ConstantValues.UP, WeaponType, ConstantValues.PLAYER_SHOT);
+                            projectiles.AddProjectile((short)(CurrentX - 8), (short)(CurrentY + 2), ConstantValues.UP, WeaponType, ConstantValues.PLAYER_SHOT);
                         }
 
                         Game.PlaySound("data/InvadiansSound/interstellar_gun_03Short-1.wma");
@@ -486,9 +485,9 @@ namespace Invadians.Game_Code.InvadiansCode
 
         public bool DetectProjectileCollision(int ProjLeftX, int ProjRightX, int ProjTopY, int ProjBottomY, int ProjectileType)
         {
-    	    // An active ship can be hit by anything. A shielded ship reacts only to pickups (type
-    	    // 9 and above). An exploding or destroyed ship ignores every projectile.
-    	    if (Status == ACTIVE || (Status == INVINCIBLE && ProjectileType >= 9))
+    	    // An active ship can be hit by anything. A shielded ship reacts only to pickups (the codes
+    	    // from NUM_WEAPON_TYPES up). An exploding or destroyed ship ignores every projectile.
+    	    if (Status == ACTIVE || (Status == INVINCIBLE && ProjectileType >= ConstantValues.NUM_WEAPON_TYPES))
             {
                 // The hit shape is the union of three boxes: fuselage, wings and nose cone. Edges
                 // only touching do not count, because every comparison is strict.
@@ -498,7 +497,7 @@ namespace Invadians.Game_Code.InvadiansCode
                 {
                     // Collision detected
 
-                    if (ProjectileType < 9)
+                    if (ProjectileType < ConstantValues.NUM_WEAPON_TYPES)
                     {
                         SetToExplode();
                     }
@@ -509,13 +508,13 @@ namespace Invadians.Game_Code.InvadiansCode
                             // Fast fire halves the gap between shots (500 / 2 = 250 ms) and drops
                             // any shield time and speed bonus. Shield, fast fire and speed bonus
                             // each cancel the other two, so only one is active at a time.
-                            case 9:
+                            case ConstantValues.FAST_FIRE_BONUS:
                                 FastFireRate = 2;
                                 ShieldBonusMilliSecsLeft = 0;
                                 ExtraSpeed = 0;
                                 break;
 
-                            case 10:	// Shield
+                            case ConstantValues.SHIELD_BONUS:	// Shield
                                 Status = INVINCIBLE;
                                 AnimationStage = 0;
                                 AnimationTimer = 0;
@@ -527,29 +526,29 @@ namespace Invadians.Game_Code.InvadiansCode
                                 ExtraSpeed = 0;
                                 break;
 
-                            case 11:	// Grenade
+                            case ConstantValues.POINTS_BONUS:	// Grenade
                                 break;
 
-                            case 12:	// SHORT_LASER_GUN
-                                WeaponType = 4;
+                            case ConstantValues.FAST_TRAVEL_BONUS:	// SHORT_LASER_GUN
+                                WeaponType = ConstantValues.FAST_TRAVEL_BULLETS;
                                 break;
 
-                            case 13:	// SPACE_GUN - Two projectiles - on each side
-                                WeaponType = 5;
+                            case ConstantValues.TRIPLE_FIRE_BONUS:	// SPACE_GUN - Two projectiles - on each side
+                                WeaponType = ConstantValues.TRIPLE_FIRE_BULLETS;
                                 break;
 
-                            case 14:	// SHORT_LASER_GUN_LONG_SHOT_EFFECT
-                                WeaponType = 6;
+                            case ConstantValues.HOMING_BONUS:	// SHORT_LASER_GUN_LONG_SHOT_EFFECT
+                                WeaponType = ConstantValues.HOMING_MISSILE;
                                 break;
 
-                            case 15:	// NEVER_ENDING_DREAM
-                                WeaponType = 7;
+                            case ConstantValues.FIREWORK_BONUS:	// NEVER_ENDING_DREAM
+                                WeaponType = ConstantValues.FIREWORK_GRENADE;
                                 break;
 
-                            case 16:	// new_grenade_backup
+                            case ConstantValues.SMART_BOMB_BONUS:	// new_grenade_backup
                                 break;
 
-                            case 17:	// Cancel Shield and FastFire
+                            case ConstantValues.SPEED_UP_PLAYERSHIP:	// Cancel Shield and FastFire
                                 // The speed bonus adds 60 px/s to the base speed; see the move
                                 // step in UpdatePlayer.
                                 ExtraSpeed = 60;
@@ -557,7 +556,7 @@ namespace Invadians.Game_Code.InvadiansCode
                                 FastFireRate = 1;
                                 break;
 
-                            case 18:	// One extra life
+                            case ConstantValues.EXTRA_LIFE:	// One extra life
                                 ExtraLife();
                                 break;
                         }
@@ -602,11 +601,11 @@ namespace Invadians.Game_Code.InvadiansCode
 
        public void Reset()
        {
-           ShipType = ACTIVE;
+           ShipType = 0;
            WeaponType = 0;
            ShipSpeed = 50;
            ShipSpeed = 150;
-           Energy = NUM_FRAMES_IN_EXPLODING_ANIM;
+           Energy = 10;
            CurrentX = 50;
            CurrentY = (short)(ScreenHeight - 47);
            // A new game starts shielded for 2000 ms with 3 lives and the score cleared.
@@ -614,7 +613,7 @@ namespace Invadians.Game_Code.InvadiansCode
            ShieldBonusMilliSecsLeft = 2000;
            Game.PlaySound("data/InvadiansSound/bioresin2sec-1.wma");
            AnimationStage = 0;
-           Direction = ACTIVE;
+           Direction = ConstantValues.NOT_MOVING;
 
            AnimationTimer = 0;
            MoveTimer = 0;
@@ -711,7 +710,7 @@ namespace Invadians.Game_Code.InvadiansCode
                     {
                     }
                     // Each character moves the x position on by 10 px.
-                    XPos += NUM_FRAMES_IN_EXPLODING_ANIM;
+                    XPos += 10;
                 }
                 return true;
             }
@@ -743,13 +742,11 @@ namespace Invadians.Game_Code.InvadiansCode
 
        public int GetWingsLeftX()
        {
-           int testValue = CurrentX - 27;
-           return testValue;
+           return CurrentX - 27;
        }
        public int GetWingsRightX()
        {
-           int testValue = CurrentX + 25;
-           return testValue;
+           return CurrentX + 25;
        }
        public int GetWingsTopY()
        {
@@ -763,13 +760,11 @@ namespace Invadians.Game_Code.InvadiansCode
        }
        public int GetFuselageLeftX()
        {
-           int testValue = CurrentX - 13;
-           return testValue;
+           return CurrentX - 13;
        }
        public int GetFuselageRightX()
        {
-           int testValue = CurrentX + 11;
-           return testValue;
+           return CurrentX + 11;
        }
        public int GetFuselageTopY()
        {
@@ -784,13 +779,11 @@ namespace Invadians.Game_Code.InvadiansCode
 
        public int GetNoseConeLeftX()
        {
-           int testValue = CurrentX - 4;
-           return testValue;
+           return CurrentX - 4;
        }
        public int GetNoseConeRightX()
        {
-           int testValue = CurrentX + 3;
-           return testValue;
+           return CurrentX + 3;
        }
        public int GetNoseConeTopY()
        {
