@@ -17,9 +17,9 @@ namespace Invadians.Game_Code.InvadiansCode
 
 		/// <summary>
 		/// One entry per shot type, indexed by the type number stored in each live projectile. The
-		/// indexes 0 to 18 must match the literal type numbers tested in this class.
+		/// indexes 0 to 18 are the weapon and bonus codes of ConstantValues.
 		/// </summary>
-		private Projectiles.ProjectileType[] Type = new Projectiles.ProjectileType[19];
+		private ProjectileType[] Type = new ProjectileType[ConstantValues.NUM_PROJECTILE_TYPES];
 
 		private BitmapImage BasicProjectileImage = null;
 
@@ -31,7 +31,7 @@ namespace Invadians.Game_Code.InvadiansCode
 
 		private bool SurfaceReady = false;
 
-		private Projectiles.LiveProjectile LiveProjectiles = null;
+		private LiveProjectile LiveProjectiles = null;
 
 		public Projectiles(Canvas layer, int ScreenWidth, int ScreenHeight)
 		{
@@ -57,9 +57,9 @@ namespace Invadians.Game_Code.InvadiansCode
 				this.SurfaceReady = true;
 				// Table entries are filled only after every image loads. If loading throws, the
 				// entries stay null and AddProjectile would fail on them.
-				for (int i = 0; i <= 18; i++)
+				for (int i = 0; i < ConstantValues.NUM_PROJECTILE_TYPES; i++)
 				{
-					this.Type[i] = new Projectiles.ProjectileType();
+					this.Type[i] = new ProjectileType();
 				}
 				this.Type[0].TypeNumber = 0;
 				this.Type[0].ProjectileImage = this.BasicProjectileImage;
@@ -154,34 +154,34 @@ namespace Invadians.Game_Code.InvadiansCode
 		/// </summary>
 		public void AddProjectile(short StartX, short StartY, short Direction, short ShotType, short ShotIDType)
 		{
-			Projectiles.LiveProjectile p = null;
-			Projectiles.LiveProjectile liveProjectile = null;
-			p = new Projectiles.LiveProjectile(this.Layer, this.Type[(int)ShotType], Direction, StartX, StartY, ShotIDType);
+			LiveProjectile p = null;
+			LiveProjectile tail = null;
+			p = new LiveProjectile(this.Layer, this.Type[ShotType], Direction, StartX, StartY, ShotIDType);
 			if (this.LiveProjectiles == null)
 			{
 				this.LiveProjectiles = p;
 			}
 			else
 			{
-				liveProjectile = this.LiveProjectiles;
-				while (liveProjectile.next != null)
+				tail = this.LiveProjectiles;
+				while (tail.next != null)
 				{
-					liveProjectile = liveProjectile.next;
+					tail = tail.next;
 				}
-				liveProjectile.next = p;
+				tail.next = p;
 			}
 		}
 		public void MoveHomingMissiles(long TimeSinceLastUpdate, Convoy convoy)
 		{
 			if (this.LiveProjectiles != null)
 			{
-				for (Projectiles.LiveProjectile p = this.LiveProjectiles; p != null; p = p.next)
+				for (LiveProjectile p = this.LiveProjectiles; p != null; p = p.next)
 				{
-					if ((int)p.ShotType() == 6)
+					if (p.ShotType() == ConstantValues.HOMING_MISSILE)
 					{
 						// ClosestActiveAlien returns its result packed the same way, with X in the
 						// high 16 bits and Y in the low 16 bits, and it is split apart here.
-						int closest = convoy.ClosestActiveAlien((int)p.CurrentXPos(), (int)p.CurrentYPos());
+						int closest = convoy.ClosestActiveAlien(p.CurrentXPos(), p.CurrentYPos());
 						int TargetX = closest >> 16;
 						int TargetY = closest & 65535;
 						p.UpdateHomingMissile(TimeSinceLastUpdate, TargetX, TargetY);
@@ -204,19 +204,19 @@ namespace Invadians.Game_Code.InvadiansCode
 				}
 				else
 				{
-					// Type 7 splits once it climbs above the threshold. It is replaced by three
-					// type-0 shots fired from its position in directions 3, 6 and 7, which are up,
-					// up-left and up-right. The switch skips every other direction.
-					if ((int)this.LiveProjectiles.ShotType() == 7)
+					// A firework grenade splits once it climbs above the threshold. It is replaced
+					// by three normal bullets fired from its position in directions 3, 6 and 7,
+					// which are up, up-left and up-right. The switch skips every other direction.
+					if (this.LiveProjectiles.ShotType() == ConstantValues.FIREWORK_GRENADE)
 					{
 						// The head node splits at Y below 100, as later nodes do.
 						if (this.LiveProjectiles.CurrentYPos() < 100)
 						{
-							int xPos = (int)this.LiveProjectiles.CurrentXPos();
-							int yPos = (int)this.LiveProjectiles.CurrentYPos();
+							int xPos = this.LiveProjectiles.CurrentXPos();
+							int yPos = this.LiveProjectiles.CurrentYPos();
 							this.LiveProjectiles.HideImagePermanently();
 							this.LiveProjectiles = this.LiveProjectiles.next;
-							Projectiles.LiveProjectile liveProjectile = null;
+							LiveProjectile child = null;
 							for (int i = 1; i <= 7; i++)
 							{
 								switch (i)
@@ -229,19 +229,19 @@ namespace Invadians.Game_Code.InvadiansCode
 								}
 								// Child shots are appended to the tail, so the loop below still
 								// reaches them and moves them in this same call.
-								liveProjectile = new Projectiles.LiveProjectile(this.Layer, this.Type[0], (short)i, (short)xPos, (short)yPos, 0);
+								child = new LiveProjectile(this.Layer, this.Type[ConstantValues.NORMAL_BULLETS], (short)i, (short)xPos, (short)yPos, ConstantValues.PLAYER_SHOT);
 								if (this.LiveProjectiles == null)
 								{
-									this.LiveProjectiles = liveProjectile;
+									this.LiveProjectiles = child;
 								}
 								else
 								{
-									Projectiles.LiveProjectile liveProjectiles = this.LiveProjectiles;
-									while (liveProjectiles.next != null)
+									LiveProjectile tail = this.LiveProjectiles;
+									while (tail.next != null)
 									{
-										liveProjectiles = liveProjectiles.next;
+										tail = tail.next;
 									}
-									liveProjectiles.next = liveProjectile;
+									tail.next = child;
 								}
 							}
 							continue;
@@ -253,31 +253,31 @@ namespace Invadians.Game_Code.InvadiansCode
 			}
 			if (this.LiveProjectiles != null)
 			{
-				Projectiles.LiveProjectile liveProjectiles2 = this.LiveProjectiles.next;
-				Projectiles.LiveProjectile p = this.LiveProjectiles;
-				// p always trails liveProjectiles2 by one node, so unlinking a node only needs
+				LiveProjectile current = this.LiveProjectiles.next;
+				LiveProjectile p = this.LiveProjectiles;
+				// p always trails current by one node, so unlinking a node only needs
 				// p.next to be rewired.
-				while (liveProjectiles2 != null)
+				while (current != null)
 				{
-					liveProjectiles2.Update(TimeSinceLastUpdate);
-					if (liveProjectiles2.HasLeftScreen(this.ScreenWidth, this.ScreenHeight))
+					current.Update(TimeSinceLastUpdate);
+					if (current.HasLeftScreen(this.ScreenWidth, this.ScreenHeight))
 					{
-						liveProjectiles2.HideImagePermanently();
-						liveProjectiles2 = liveProjectiles2.next;
-						p.next = liveProjectiles2;
+						current.HideImagePermanently();
+						current = current.next;
+						p.next = current;
 					}
 					else
 					{
-						if ((int)liveProjectiles2.ShotType() == 7)
+						if (current.ShotType() == ConstantValues.FIREWORK_GRENADE)
 						{
-							if (liveProjectiles2.CurrentYPos() < 100)
+							if (current.CurrentYPos() < 100)
 							{
-								int xPos = (int)liveProjectiles2.CurrentXPos();
-								int yPos = (int)liveProjectiles2.CurrentYPos();
-								liveProjectiles2.HideImagePermanently();
-								liveProjectiles2 = liveProjectiles2.next;
-								p.next = liveProjectiles2;
-								Projectiles.LiveProjectile liveProjectile2 = null;
+								int xPos = current.CurrentXPos();
+								int yPos = current.CurrentYPos();
+								current.HideImagePermanently();
+								current = current.next;
+								p.next = current;
+								LiveProjectile child = null;
 								for (int i = 1; i <= 7; i++)
 								{
 									switch (i)
@@ -288,31 +288,31 @@ namespace Invadians.Game_Code.InvadiansCode
 									case 5:
 										continue;
 									}
-									liveProjectile2 = new Projectiles.LiveProjectile(this.Layer, this.Type[0], (short)i, (short)xPos, (short)yPos, 0);
+									child = new LiveProjectile(this.Layer, this.Type[ConstantValues.NORMAL_BULLETS], (short)i, (short)xPos, (short)yPos, ConstantValues.PLAYER_SHOT);
 									if (this.LiveProjectiles == null)
 									{
-										this.LiveProjectiles = liveProjectile2;
+										this.LiveProjectiles = child;
 									}
 									else
 									{
-										// Reuses liveProjectiles2 to walk to the tail; it is set
+										// Reuses current to walk to the tail; it is set
 										// back to the node after the split one below.
-										liveProjectiles2 = this.LiveProjectiles;
-										while (liveProjectiles2.next != null)
+										current = this.LiveProjectiles;
+										while (current.next != null)
 										{
-											liveProjectiles2 = liveProjectiles2.next;
+											current = current.next;
 										}
-										liveProjectiles2.next = liveProjectile2;
+										current.next = child;
 									}
 								}
 								// Goes on from the node that followed the split one, which p
 								// still precedes.
-								liveProjectiles2 = p.next;
+								current = p.next;
 								continue;
 							}
 						}
-						p = liveProjectiles2;
-						liveProjectiles2 = liveProjectiles2.next;
+						p = current;
+						current = current.next;
 					}
 				}
 			}
@@ -324,12 +324,12 @@ namespace Invadians.Game_Code.InvadiansCode
 			{
 				return false;
 			}
-			for (Projectiles.LiveProjectile p = this.LiveProjectiles; p != null; p = p.next)
+			for (LiveProjectile p = this.LiveProjectiles; p != null; p = p.next)
 			{
-				int ShotType = (int)p.ShotType();
+				int ShotType = p.ShotType();
 				// Positions are centres, so the image is offset by half its size to draw centred
 				// on the shot.
-				p.UpdateImage((short)((int)p.CurrentXPos() - this.Type[ShotType].ProjectileImage.PixelWidth / 2), (short)((int)p.CurrentYPos() - this.Type[ShotType].ProjectileImage.PixelHeight / 2));
+				p.UpdateImage((short)(p.CurrentXPos() - this.Type[ShotType].ProjectileImage.PixelWidth / 2), (short)(p.CurrentYPos() - this.Type[ShotType].ProjectileImage.PixelHeight / 2));
 			}
 			return true;
 		}
@@ -344,18 +344,18 @@ namespace Invadians.Game_Code.InvadiansCode
 			int score = 0;
 			while (this.LiveProjectiles != null)
 			{
-				int ShotType = (int)this.LiveProjectiles.ShotType();
-				int left = (int)this.LiveProjectiles.CurrentXPos() - this.Type[ShotType].ProjectileImage.PixelWidth / 2;
+				int ShotType = this.LiveProjectiles.ShotType();
+				int left = this.LiveProjectiles.CurrentXPos() - this.Type[ShotType].ProjectileImage.PixelWidth / 2;
 				int right = left + this.Type[ShotType].ProjectileImage.PixelWidth;
-				int top = (int)this.LiveProjectiles.CurrentYPos() - this.Type[ShotType].ProjectileImage.PixelHeight / 2;
+				int top = this.LiveProjectiles.CurrentYPos() - this.Type[ShotType].ProjectileImage.PixelHeight / 2;
 				int bottom = top + this.Type[ShotType].ProjectileImage.PixelHeight;
 				// Stretches the hit box back to the previous position along the direction of
 				// travel. A fast shot that moves several pixels per tick then cannot pass through
 				// a target between frames.
-				if ((int)this.LiveProjectiles.LastYPos() < (int)this.LiveProjectiles.CurrentYPos())
+				if (this.LiveProjectiles.LastYPos() < this.LiveProjectiles.CurrentYPos())
 				{
 					// Top and left are clamped at zero so the swept box never starts off screen.
-					top = (int)this.LiveProjectiles.LastYPos() - this.Type[ShotType].ProjectileImage.PixelHeight / 2;
+					top = this.LiveProjectiles.LastYPos() - this.Type[ShotType].ProjectileImage.PixelHeight / 2;
 					if (top < 0)
 					{
 						top = 0;
@@ -363,41 +363,41 @@ namespace Invadians.Game_Code.InvadiansCode
 				}
 				else
 				{
-					if ((int)this.LiveProjectiles.LastYPos() > (int)this.LiveProjectiles.CurrentYPos())
+					if (this.LiveProjectiles.LastYPos() > this.LiveProjectiles.CurrentYPos())
 					{
-						bottom = (int)this.LiveProjectiles.LastYPos() + this.Type[ShotType].ProjectileImage.PixelHeight / 2;
+						bottom = this.LiveProjectiles.LastYPos() + this.Type[ShotType].ProjectileImage.PixelHeight / 2;
 					}
 				}
-				if ((int)this.LiveProjectiles.LastXPos() > (int)this.LiveProjectiles.CurrentXPos())
+				if (this.LiveProjectiles.LastXPos() > this.LiveProjectiles.CurrentXPos())
 				{
-					right = (int)this.LiveProjectiles.LastXPos() + this.Type[ShotType].ProjectileImage.PixelWidth / 2;
+					right = this.LiveProjectiles.LastXPos() + this.Type[ShotType].ProjectileImage.PixelWidth / 2;
 				}
 				else
 				{
-					if ((int)this.LiveProjectiles.LastXPos() < (int)this.LiveProjectiles.CurrentXPos())
+					if (this.LiveProjectiles.LastXPos() < this.LiveProjectiles.CurrentXPos())
 					{
-						left = (int)this.LiveProjectiles.LastXPos() - this.Type[ShotType].ProjectileImage.PixelWidth / 2;
+						left = this.LiveProjectiles.LastXPos() - this.Type[ShotType].ProjectileImage.PixelWidth / 2;
 						if (left < 0)
 						{
 							left = 0;
 						}
 					}
 				}
-				// Shots from firer 1 are checked against the player ship. Type 11 is worth 250
-				// points and type 16 destroys the whole current convoy.
-				if ((int)this.LiveProjectiles.ShotFirer() == 1)
+				// Alien shots are checked against the player ship. The points bonus is worth 250
+				// points and the smart bomb bonus destroys the whole current convoy.
+				if (this.LiveProjectiles.ShotFirer() == ConstantValues.ALIEN_SHOT)
 				{
-					if (!g_pPlayerShip.DetectProjectileCollision(left, right, top, bottom, (int)this.LiveProjectiles.ShotType()))
+					if (!g_pPlayerShip.DetectProjectileCollision(left, right, top, bottom, this.LiveProjectiles.ShotType()))
 					{
 						break;
 					}
-					if ((int)this.LiveProjectiles.ShotType() == 11)
+					if (this.LiveProjectiles.ShotType() == ConstantValues.POINTS_BONUS)
 					{
 						score += 250;
 					}
 					else
 					{
-						if ((int)this.LiveProjectiles.ShotType() == 16)
+						if (this.LiveProjectiles.ShotType() == ConstantValues.SMART_BOMB_BONUS)
 						{
 							g_pConvoy.DestroyThisLevelsConvoy();
 						}
@@ -407,25 +407,25 @@ namespace Invadians.Game_Code.InvadiansCode
 				}
 				else
 				{
-					if ((int)this.LiveProjectiles.ShotFirer() == 0)
+					if (this.LiveProjectiles.ShotFirer() == ConstantValues.PLAYER_SHOT)
 					{
 						// The convoy test is chosen by direction of travel, so a shot hits the
 						// first alien in its path. Upward shots use DetectCollisionLowest,
 						// sideways shots use the left or right variants, and stationary ones use
 						// the plain test.
-						if ((int)this.LiveProjectiles.LastYPos() > (int)this.LiveProjectiles.CurrentYPos())
+						if (this.LiveProjectiles.LastYPos() > this.LiveProjectiles.CurrentYPos())
 						{
 							hitScore = g_pConvoy.DetectCollisionLowest(left, right, top, bottom);
 						}
 						else
 						{
-							if ((int)this.LiveProjectiles.LastXPos() > (int)this.LiveProjectiles.CurrentXPos())
+							if (this.LiveProjectiles.LastXPos() > this.LiveProjectiles.CurrentXPos())
 							{
 								hitScore = g_pConvoy.DetectFirstCollisionGoingLeft(left, right, top, bottom);
 							}
 							else
 							{
-								if ((int)this.LiveProjectiles.LastXPos() < (int)this.LiveProjectiles.CurrentXPos())
+								if (this.LiveProjectiles.LastXPos() < this.LiveProjectiles.CurrentXPos())
 								{
 									hitScore = g_pConvoy.DetectFirstCollisionGoingRight(left, right, top, bottom);
 								}
@@ -450,18 +450,18 @@ namespace Invadians.Game_Code.InvadiansCode
 			// Same sweep as above for the nodes after the head, keeping p as the predecessor.
 			if (this.LiveProjectiles != null)
 			{
-				Projectiles.LiveProjectile liveProjectiles = this.LiveProjectiles.next;
-				Projectiles.LiveProjectile p = this.LiveProjectiles;
-				while (liveProjectiles != null)
+				LiveProjectile current = this.LiveProjectiles.next;
+				LiveProjectile p = this.LiveProjectiles;
+				while (current != null)
 				{
-					int ShotType = (int)liveProjectiles.ShotType();
-					int left = (int)liveProjectiles.CurrentXPos() - this.Type[ShotType].ProjectileImage.PixelWidth / 2;
+					int ShotType = current.ShotType();
+					int left = current.CurrentXPos() - this.Type[ShotType].ProjectileImage.PixelWidth / 2;
 					int right = left + this.Type[ShotType].ProjectileImage.PixelWidth;
-					int top = (int)liveProjectiles.CurrentYPos() - this.Type[ShotType].ProjectileImage.PixelHeight / 2;
+					int top = current.CurrentYPos() - this.Type[ShotType].ProjectileImage.PixelHeight / 2;
 					int bottom = top + this.Type[ShotType].ProjectileImage.PixelHeight;
-					if ((int)liveProjectiles.LastYPos() < (int)liveProjectiles.CurrentYPos())
+					if (current.LastYPos() < current.CurrentYPos())
 					{
-						top = (int)liveProjectiles.LastYPos() - this.Type[ShotType].ProjectileImage.PixelHeight / 2;
+						top = current.LastYPos() - this.Type[ShotType].ProjectileImage.PixelHeight / 2;
 						if (top < 0)
 						{
 							top = 0;
@@ -469,68 +469,68 @@ namespace Invadians.Game_Code.InvadiansCode
 					}
 					else
 					{
-						if ((int)liveProjectiles.LastYPos() > (int)liveProjectiles.CurrentYPos())
+						if (current.LastYPos() > current.CurrentYPos())
 						{
-							bottom = (int)liveProjectiles.LastYPos() + this.Type[ShotType].ProjectileImage.PixelHeight / 2;
+							bottom = current.LastYPos() + this.Type[ShotType].ProjectileImage.PixelHeight / 2;
 						}
 					}
-					if ((int)liveProjectiles.LastXPos() > (int)liveProjectiles.CurrentXPos())
+					if (current.LastXPos() > current.CurrentXPos())
 					{
-						right = (int)liveProjectiles.LastXPos() + this.Type[ShotType].ProjectileImage.PixelWidth / 2;
+						right = current.LastXPos() + this.Type[ShotType].ProjectileImage.PixelWidth / 2;
 					}
 					else
 					{
-						if ((int)liveProjectiles.LastXPos() < (int)liveProjectiles.CurrentXPos())
+						if (current.LastXPos() < current.CurrentXPos())
 						{
-							left = (int)liveProjectiles.LastXPos() - this.Type[ShotType].ProjectileImage.PixelWidth / 2;
+							left = current.LastXPos() - this.Type[ShotType].ProjectileImage.PixelWidth / 2;
 							if (left < 0)
 							{
 								left = 0;
 							}
 						}
 					}
-					if ((int)liveProjectiles.ShotFirer() == 1)
+					if (current.ShotFirer() == ConstantValues.ALIEN_SHOT)
 					{
-						if (g_pPlayerShip.DetectProjectileCollision(left, right, top, bottom, (int)liveProjectiles.ShotType()))
+						if (g_pPlayerShip.DetectProjectileCollision(left, right, top, bottom, current.ShotType()))
 						{
-							if ((int)liveProjectiles.ShotType() == 11)
+							if (current.ShotType() == ConstantValues.POINTS_BONUS)
 							{
 								score += 250;
 							}
 							else
 							{
-								if ((int)liveProjectiles.ShotType() == 16)
+								if (current.ShotType() == ConstantValues.SMART_BOMB_BONUS)
 								{
 									g_pConvoy.DestroyThisLevelsConvoy();
 								}
 							}
-							liveProjectiles.HideImagePermanently();
-							liveProjectiles = liveProjectiles.next;
-							p.next = liveProjectiles;
+							current.HideImagePermanently();
+							current = current.next;
+							p.next = current;
 						}
 						else
 						{
-							p = liveProjectiles;
-							liveProjectiles = liveProjectiles.next;
+							p = current;
+							current = current.next;
 						}
 					}
 					else
 					{
-						if ((int)liveProjectiles.ShotFirer() == 0)
+						if (current.ShotFirer() == ConstantValues.PLAYER_SHOT)
 						{
-							if ((int)liveProjectiles.LastYPos() > (int)liveProjectiles.CurrentYPos())
+							if (current.LastYPos() > current.CurrentYPos())
 							{
 								hitScore = g_pConvoy.DetectCollisionLowest(left, right, top, bottom);
 							}
 							else
 							{
-								if ((int)liveProjectiles.LastXPos() > (int)liveProjectiles.CurrentXPos())
+								if (current.LastXPos() > current.CurrentXPos())
 								{
 									hitScore = g_pConvoy.DetectFirstCollisionGoingLeft(left, right, top, bottom);
 								}
 								else
 								{
-									if ((int)liveProjectiles.LastXPos() < (int)liveProjectiles.CurrentXPos())
+									if (current.LastXPos() < current.CurrentXPos())
 									{
 										hitScore = g_pConvoy.DetectFirstCollisionGoingRight(left, right, top, bottom);
 									}
@@ -542,15 +542,15 @@ namespace Invadians.Game_Code.InvadiansCode
 							}
 							if (hitScore >= 0)
 							{
-								liveProjectiles.HideImagePermanently();
-								liveProjectiles = liveProjectiles.next;
-								p.next = liveProjectiles;
+								current.HideImagePermanently();
+								current = current.next;
+								p.next = current;
 								score += hitScore;
 							}
 							else
 							{
-								p = liveProjectiles;
-								liveProjectiles = liveProjectiles.next;
+								p = current;
+								current = current.next;
 							}
 						}
 					}
@@ -634,9 +634,9 @@ namespace Invadians.Game_Code.InvadiansCode
 
 			private Canvas Layer;
 
-			public Projectiles.LiveProjectile next = null;
+			public LiveProjectile next = null;
 
-			public LiveProjectile(Canvas layer, Projectiles.ProjectileType TypeDescription, short NewDirection, short XPos, short YPos, short ShotIDType)
+			public LiveProjectile(Canvas layer, ProjectileType TypeDescription, short NewDirection, short XPos, short YPos, short ShotIDType)
 			{
 				this.Layer = layer;
 				this.ShotIDAndType = 0;
@@ -648,19 +648,19 @@ namespace Invadians.Game_Code.InvadiansCode
 				this.CurrentY = YPos;
 				// Packs the previous position as X in the high 16 bits and Y in the low 16 bits.
 				// LastXPos and LastYPos unpack it, so both coordinates must fit in 16 bits.
-				this.LastXY = ((int)XPos << 16) + (int)YPos;
+				this.LastXY = (XPos << 16) + YPos;
 				// High 16 bits hold the direction code read by UpdatePosition and low 16 bits the
 				// speed in pixels per second. Speed must be at least 1 or the 1000/speed divisor
 				// in Update is zero.
-				this.DirectionAndSpeed = ((int)NewDirection << 16) + TypeDescription.Speed;
+				this.DirectionAndSpeed = (NewDirection << 16) + TypeDescription.Speed;
 				// High 16 bits hold the firer id read by ShotFirer, where 0 is a shot tested
 				// against the convoy and 1 is one tested against the player ship. Low 16 bits hold
 				// the type index into the Type table.
-				this.ShotIDAndType = ((int)ShotIDType << 16) + (int)TypeDescription.TypeNumber;
+				this.ShotIDAndType = (ShotIDType << 16) + TypeDescription.TypeNumber;
 				this.ProjectileImage = new Image();
 				this.ProjectileImage.Source = TypeDescription.ProjectileImage;
 				layer.Children.Add(this.ProjectileImage);
-				Res.SetPos(this.ProjectileImage, (int)XPos, (int)YPos);
+				Res.SetPos(this.ProjectileImage, XPos, YPos);
 				this.ProjectileImage.Visibility = Visibility.Visible;
 				this.next = null;
 			}
@@ -669,7 +669,7 @@ namespace Invadians.Game_Code.InvadiansCode
 			}
 			public void UpdateImage(short XPos, short YPos)
 			{
-				Res.SetPos(this.ProjectileImage, (int)XPos, (int)YPos);
+				Res.SetPos(this.ProjectileImage, XPos, YPos);
 			}
 			public void HideImage()
 			{
@@ -692,11 +692,11 @@ namespace Invadians.Game_Code.InvadiansCode
 			/// </summary>
 			public bool HasLeftScreen(int ScreenWidth, int ScreenHeight)
 			{
-				if ((int)this.CurrentY < 12 || (int)this.CurrentY > ScreenHeight - 12)
+				if (this.CurrentY < 12 || this.CurrentY > ScreenHeight - 12)
 				{
-					if ((int)this.ShotFirer() == 1)
+					if (this.ShotFirer() == ConstantValues.ALIEN_SHOT)
 					{
-						if ((int)this.CurrentY > ScreenHeight - 3)
+						if (this.CurrentY > ScreenHeight - 3)
 						{
 							return true;
 						}
@@ -706,11 +706,11 @@ namespace Invadians.Game_Code.InvadiansCode
 						return true;
 					}
 				}
-				return (int)this.CurrentX < 4 || (int)this.CurrentX > ScreenWidth - 4;
+				return this.CurrentX < 4 || this.CurrentX > ScreenWidth - 4;
 			}
 			public short ShotType()
 			{
-				return (short)((long)this.ShotIDAndType & 65535L);
+				return (short)(this.ShotIDAndType & TYPE_BITS);
 			}
 			public short CurrentXPos()
 			{
@@ -722,11 +722,11 @@ namespace Invadians.Game_Code.InvadiansCode
 			}
 			public short LastXPos()
 			{
-				return (short)(((long)this.LastXY & 4294901760L) >> 16);
+				return (short)((this.LastXY & LAST_X_BITS) >> 16);
 			}
 			public short LastYPos()
 			{
-				return (short)((long)this.LastXY & 65535L);
+				return (short)(this.LastXY & LAST_Y_BITS);
 			}
 			/// <summary>
 			/// The step count is the same on both axes, so the missile moves diagonally until one
@@ -735,37 +735,37 @@ namespace Invadians.Game_Code.InvadiansCode
 			/// </summary>
 			public bool UpdateHomingMissile(long TimeSinceLastUpdate, int TargetX, int TargetY)
 			{
-				if (((long)this.ShotIDAndType & 65535L) == 6L)
+				if ((this.ShotIDAndType & TYPE_BITS) == ConstantValues.HOMING_MISSILE)
 				{
-					this.LastXY = ((int)this.CurrentX << 16) + (int)this.CurrentY;
+					this.LastXY = (this.CurrentX << 16) + this.CurrentY;
 					short PixelsMoved = 0;
 					this.MoveTimer += (int)TimeSinceLastUpdate;
 					// Each pixel costs 1000/speed milliseconds of accumulated time and the
 					// remainder carries over to the next call. For example, speed 600 gives 1 ms
 					// per pixel, so a 17 ms tick moves 16 pixels and keeps 1 ms.
-					while ((long)this.MoveTimer > 1000L / ((long)this.DirectionAndSpeed & 65535L))
+					while (this.MoveTimer > 1000L / (this.DirectionAndSpeed & SPEED_BITS))
 					{
-						this.MoveTimer -= (int)(1000L / ((long)this.DirectionAndSpeed & 65535L));
+						this.MoveTimer -= (int)(1000L / (this.DirectionAndSpeed & SPEED_BITS));
 						PixelsMoved += 1;
 					}
-					if ((int)this.CurrentX < TargetX)
+					if (this.CurrentX < TargetX)
 					{
 						this.CurrentX += PixelsMoved;
 					}
 					else
 					{
-						if ((int)this.CurrentX > TargetX)
+						if (this.CurrentX > TargetX)
 						{
 							this.CurrentX -= PixelsMoved;
 						}
 					}
-					if ((int)this.CurrentY < TargetY)
+					if (this.CurrentY < TargetY)
 					{
 						this.CurrentY += PixelsMoved;
 					}
 					else
 					{
-						if ((int)this.CurrentY > TargetY)
+						if (this.CurrentY > TargetY)
 						{
 							this.CurrentY -= PixelsMoved;
 						}
@@ -775,14 +775,14 @@ namespace Invadians.Game_Code.InvadiansCode
 			}
 			public bool Update(long TimeSinceLastUpdate)
 			{
-				if (((long)this.ShotIDAndType & 65535L) != 6L)
+				if ((this.ShotIDAndType & TYPE_BITS) != ConstantValues.HOMING_MISSILE)
 				{
 					short PixelsMoved = 0;
-					this.LastXY = ((int)this.CurrentX << 16) + (int)this.CurrentY;
+					this.LastXY = (this.CurrentX << 16) + this.CurrentY;
 					this.MoveTimer += (int)TimeSinceLastUpdate;
-					while ((long)this.MoveTimer > 1000L / ((long)this.DirectionAndSpeed & 65535L))
+					while (this.MoveTimer > 1000L / (this.DirectionAndSpeed & SPEED_BITS))
 					{
-						this.MoveTimer -= (int)(1000L / ((long)this.DirectionAndSpeed & 65535L));
+						this.MoveTimer -= (int)(1000L / (this.DirectionAndSpeed & SPEED_BITS));
 						PixelsMoved += 1;
 					}
 					this.UpdatePosition(PixelsMoved);
@@ -791,34 +791,34 @@ namespace Invadians.Game_Code.InvadiansCode
 			}
 			public bool UpdatePosition(short PixelsMoved)
 			{
-				switch ((int)((long)this.DirectionAndSpeed >> 16))
+				switch (this.DirectionAndSpeed >> 16)
 				{
-				case 0:
+				case NOT_MOVING:
 					break;
-				case 1:
+				case LEFT:
 					this.CurrentX -= PixelsMoved;
 					break;
-				case 2:
+				case RIGHT:
 					this.CurrentX += PixelsMoved;
 					break;
-				case 3:
+				case UP:
 					this.CurrentY -= PixelsMoved;
 					// Upward movement is clamped at Y 8. The vertical test in HasLeftScreen uses
 					// 12, so a shot from any firer other than 1 is dropped there. A firer-1 shot
 					// is removed only by the sideways test at X or the bottom test.
-					if ((int)this.CurrentY < 8)
+					if (this.CurrentY < 8)
 					{
 						this.CurrentY = 8;
 					}
 					break;
-				case 4:
+				case DOWN:
 					this.CurrentY += PixelsMoved;
 					break;
-				case 6:
+				case UPANDLEFT:
 					this.CurrentY -= PixelsMoved;
 					this.CurrentX -= PixelsMoved;
 					break;
-				case 7:
+				case UPANDRIGHT:
 					this.CurrentY -= PixelsMoved;
 					this.CurrentX += PixelsMoved;
 					break;
@@ -828,7 +828,7 @@ namespace Invadians.Game_Code.InvadiansCode
 			}
 			public short ShotFirer()
 			{
-				return (short)((long)this.ShotIDAndType >> 16);
+				return (short)(this.ShotIDAndType >> 16);
 			}
 		}
 	}
