@@ -28,8 +28,8 @@ namespace Libra.Game_Code
         /////////////////////////////////////////////////////////////////////////
         public override void Activate()
         {
-            // The music starts only when SoundStatus is 2.
-            if (Game.SoundStatus == 2)
+            // The music starts only when all sound is on.
+            if (Game.SoundStatus == Game.STATUS_SOUND_ON)
                 Game.PlayMusic(this, "data/another_dimension_30_loop_A2Loop-1.wma");
 
             // With no target, UpdateCamera does nothing and both layers stay at their origin. Two

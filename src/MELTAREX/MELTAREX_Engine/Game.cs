@@ -64,7 +64,7 @@ namespace MELTAREX.MELTAREX_Engine
         private static double _volume;
         private static bool _focus;
 
-        public static int SoundStatus = 2;
+        public static int SoundStatus = STATUS_SOUND_ON;
         // The values of SoundStatus: all sound, none, or effects without music.
         public const int STATUS_SOUND_ON = 2;
         public const int STATUS_SOUND_OFF = 0;

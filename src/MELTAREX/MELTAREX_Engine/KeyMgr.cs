@@ -75,8 +75,8 @@ namespace MELTAREX.MELTAREX_Engine
         private static void KeyMgr_KeyUp(object sender, KeyEventArgs e)
         {
 
-            // When the released key's code is 51, P's down and pressed flags are also cleared.
-            if ((int)e.Key == 51)
+            // When V is released, P's down and pressed flags are also cleared.
+            if (e.Key == Key.V)
             {
                 _keys[(int)Key.P] = false;
                 _keyPressed[(int)Key.P] = false;

@@ -179,7 +179,7 @@ namespace Invadians.Game_Code.InvadiansCode
             }
 
             imgBackDrop = new Image();
-            imgBackDrop.Source = bmimgBackDrop as ImageSource;
+            imgBackDrop.Source = bmimgBackDrop;
             Layer.Children.Add(imgBackDrop);
             Res.SetPos(imgBackDrop, 0, 0);
             imgBackDrop.Visibility = Visibility.Collapsed;
@@ -514,20 +514,20 @@ namespace Invadians.Game_Code.InvadiansCode
             for (int i = 0; i < 5; i++)
             {
                 imgLevelLetters[i] = new Image();
-                imgLevelLetters[i].Source = Font as ImageSource;
+                imgLevelLetters[i].Source = Font;
                 Layer.Children.Add(imgLevelLetters[i]);
                 Res.SetPos(imgLevelLetters[i], 0, 0);
                 imgLevelLetters[i].Visibility = Visibility.Collapsed;
             }
 
             imgLevelDigit1 = new Image();
-            imgLevelDigit1.Source = Number as ImageSource;
+            imgLevelDigit1.Source = Number;
             Layer.Children.Add(imgLevelDigit1);
             Res.SetPos(imgLevelDigit1, 0, 0);
             imgLevelDigit1.Visibility = Visibility.Collapsed;
 
             imgLevelDigit2 = new Image();
-            imgLevelDigit2.Source = Number as ImageSource;
+            imgLevelDigit2.Source = Number;
             Layer.Children.Add(imgLevelDigit2);
             Res.SetPos(imgLevelDigit2, 0, 0);
             imgLevelDigit2.Visibility = Visibility.Collapsed;

@@ -188,7 +188,7 @@ namespace Invadians.Game_Code.InvadiansCode
             // char is unsigned, so anything below 'A' wraps to a large value and fails the < 26
             // test. Example: 'b' becomes 'B' and then 1.
             Letter = char.ToUpper(Letter);
-            Letter = (char)(Letter - (char)'A');
+            Letter = (char)(Letter - 'A');
 
             if (Letter >= 0 && Letter < 26)
             {
@@ -206,11 +206,11 @@ namespace Invadians.Game_Code.InvadiansCode
         {
             
             Letter = char.ToUpper(Letter);
-            Letter = (char)(Letter - (char)'A');
+            Letter = (char)(Letter - 'A');
 
             if (Letter >= 0 && Letter < 26)
             {
-                return (int)Letter;
+                return Letter;
             }
             else
                 return 0;

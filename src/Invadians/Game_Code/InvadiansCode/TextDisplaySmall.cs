@@ -203,7 +203,7 @@ namespace Invadians.Game_Code.InvadiansCode
             // Subtracting 'A' from an unsigned char sends anything below 'A' to a large value,
             // which fails the < 26 test.
             Letter = char.ToUpper(Letter);
-            Letter = (char)(Letter - (char)'A');
+            Letter = (char)(Letter - 'A');
 
             if (Letter >= 0 && Letter < 26)
             {
@@ -221,11 +221,11 @@ namespace Invadians.Game_Code.InvadiansCode
         {
             
             Letter = char.ToUpper(Letter);
-            Letter = (char)(Letter - (char)'A');
+            Letter = (char)(Letter - 'A');
 
             if (Letter >= 0 && Letter < 26)
             {
-                return (int)Letter;
+                return Letter;
             }
             else
                 return 0;
