@@ -18,7 +18,7 @@ public class MainMenu
 	private static int START = 1;
 	private static int HELP = 2;
 	private static int HISCORE = 3;
-	private static int QUIT = 4;
+	private static int SOUND = 4;
 	private static int HOMEPAGE = 5;
 	
 	private const int NOT_MOVING = 0;
@@ -50,7 +50,7 @@ public class MainMenu
 	private TextDisplaySmall txtStart;
 	private TextDisplaySmall txtHiscore;
 	private TextDisplaySmall txtHelp;
-	private TextDisplaySmall txtQuit;
+	private TextDisplaySmall txtSound;
 	private TextDisplaySmall txtHomePage;
 	
 	private bool ShowingClickToBegin = false;
@@ -100,9 +100,9 @@ public class MainMenu
 	  txtStart = new TextDisplaySmall( Layer, FontSmall, "START", 0, 92, false, true );
 	  txtHelp = new TextDisplaySmall( Layer, FontSmall, "HELP", 0, 108, false, true );
 	  txtHiscore = new TextDisplaySmall( Layer, FontSmall, "HISCORE", 0, 124, false, true );
-	  txtQuit = new TextDisplaySmall( Layer, FontSmall, "MUSIC OFF", 0, 141, false, true );
-      if( Game.SoundStatus == Game.STATUS_SOUND_ON ) txtQuit.AlterText("SOUND ON");
-      else if( Game.SoundStatus == Game.STATUS_SOUND_OFF ) txtQuit.AlterText("SOUND OFF");
+	  txtSound = new TextDisplaySmall( Layer, FontSmall, "MUSIC OFF", 0, 141, false, true );
+      if( Game.SoundStatus == Game.STATUS_SOUND_ON ) txtSound.AlterText("SOUND ON");
+      else if( Game.SoundStatus == Game.STATUS_SOUND_OFF ) txtSound.AlterText("SOUND OFF");
 	  txtHomePage = new TextDisplaySmall( Layer, FontSmall, "RETRO HALL", 0, 462, false, true );
 
 	  // Seven underscore images cover the longest underlined label, one image per character cell.
@@ -112,7 +112,7 @@ public class MainMenu
 	    UnderscoreLine[counter] = new Image();
   	    UnderscoreLine[counter].Source = Underscore;
   	    Layer.Children.Add( UnderscoreLine[counter] );
-  	    Res.SetPos( UnderscoreLine[counter], (double)counter * 9.0, 92);
+  	    Res.SetPos( UnderscoreLine[counter], counter * 9.0, 92);
   	    UnderscoreLine[counter].Visibility = Visibility.Collapsed;
 	  }
  
@@ -131,7 +131,7 @@ public class MainMenu
   	  txtStart.IsVisible( Visible );
 	  txtHelp.IsVisible( Visible );
 	  txtHiscore.IsVisible( Visible );
-	  txtQuit.IsVisible( Visible );
+	  txtSound.IsVisible( Visible );
 	  txtHomePage.IsVisible( Visible );
 	  for( int counter = 0; counter < UnderscoreLine.Length; counter ++ )
 	  {
@@ -193,7 +193,7 @@ public class MainMenu
 	        for( ; counter < UnderscoreLine.Length; counter ++ )
 	          UnderscoreLine[counter].Visibility = Visibility.Visible;
 	      }
-	      if( Selected == QUIT )
+	      if( Selected == SOUND )
 	      {
   	        Res.SetPos(UnderscoreLine[0], 1, 141);
   	        Res.SetPos(UnderscoreLine[1], 8, 141);
@@ -250,7 +250,7 @@ public class MainMenu
 	      }
 	      if( x > 0 && x < 70 && y > 141 && y < 154 )
 	      {
-	        Selected = QUIT;
+	        Selected = SOUND;
 	        return FirePressed();
 	      }
 	      if( x > 0 && x < 120 && y > 460 && y < 480 )
@@ -266,7 +266,7 @@ public class MainMenu
           // early.
           if( !hiscoreTable_EnteringName() ) return FirePressed();
         }
-        else if( Set == HELP || Set == QUIT ) return FirePressed();
+        else if( Set == HELP || Set == SOUND ) return FirePressed();
       }
 	  
 	  
@@ -278,8 +278,8 @@ public class MainMenu
 	  if( Set == MAIN_MENU )
 	  {
  	    Selected--;
-	    // Selection wraps between START and QUIT; HOMEPAGE is never selectable by keyboard.
-	    if( Selected <= 0 ) Selected = QUIT;
+	    // Selection wraps between START and SOUND; HOMEPAGE is never selectable by keyboard.
+	    if( Selected <= 0 ) Selected = SOUND;
 	  }
       else if( Set == HISCORE )
       {
@@ -397,26 +397,26 @@ public class MainMenu
           MELTAREX.MELTAREX_Engine.Game.HiScore = Score[0];          
           return START;
         }
-        if( Set == QUIT )
+        if( Set == SOUND )
         {
           // The label text is the sound setting: MUSIC OFF goes to SOUND ON, SOUND ON to SOUND
           // OFF, and anything else to MUSIC OFF.
-          if( txtQuit.ToString() == "MUSIC OFF" )
+          if( txtSound.ToString() == "MUSIC OFF" )
           {
-            txtQuit.AlterText("SOUND ON");
+            txtSound.AlterText("SOUND ON");
       	    MELTAREX.MELTAREX_Engine.Game.Mute(false);
             MELTAREX.MELTAREX_Engine.Game.SoundStatus = MELTAREX.MELTAREX_Engine.Game.STATUS_SOUND_ON;
             MELTAREX.MELTAREX_Engine.Game.PlaySound("data/InvadiansSound/interstellar_gun_03-1.wma");
           }
-          else if( txtQuit.ToString() == "SOUND ON" )
+          else if( txtSound.ToString() == "SOUND ON" )
           {
-            txtQuit.AlterText("SOUND OFF");
+            txtSound.AlterText("SOUND OFF");
             MELTAREX.MELTAREX_Engine.Game.SoundStatus = MELTAREX.MELTAREX_Engine.Game.STATUS_SOUND_OFF;
             MELTAREX.MELTAREX_Engine.Game.Mute(true); 
           }
           else
           {
-            txtQuit.AlterText("MUSIC OFF");
+            txtSound.AlterText("MUSIC OFF");
       	    MELTAREX.MELTAREX_Engine.Game.Mute(false);
             MELTAREX.MELTAREX_Engine.Game.SoundStatus = MELTAREX.MELTAREX_Engine.Game.STATUS_MUSIC_OFF;
             MELTAREX.MELTAREX_Engine.Game.PlaySound("data/InvadiansSound/interstellar_gun_03-1.wma");
@@ -682,7 +682,7 @@ public class MainMenu
               }
               // Only letters A to Z reach DrawLetter; null and other characters are skipped.
               Letter -= 'A';
-			  if( Letter >= 0 && Letter < 26 ) DrawLetter(x,y,(char)(Letter+65));
+			  if( Letter >= 0 && Letter < 26 ) DrawLetter(x,y,(char)(Letter+'A'));
 			  x = x + 12;
 		  }
 	  } //End for(each hiscore position) 	  
