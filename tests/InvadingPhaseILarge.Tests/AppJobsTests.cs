@@ -14,7 +14,7 @@ using static InvadingPhaseILarge.Tests.Session;
 
 namespace InvadingPhaseILarge.Tests
 {
-    // Jobs 1 to 11: the app as a user runs it, started by the plug-in's stand-in.
+    // The app as a user runs it, started by the plug-in's stand-in.
     public class AppJobsTests
     {
         private static Plugin Menu()
